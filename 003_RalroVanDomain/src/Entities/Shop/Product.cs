@@ -39,5 +39,6 @@ namespace RalroVan.Domain.Entities.Shop
         public SellerAgent SellerAgent { get; set; }
         public int SellerAgentId { get; set; } = 1;
         public int LimitOrder { get; set; } = 2;
+        public long CooperationPrice { get; set; }
     }
 }

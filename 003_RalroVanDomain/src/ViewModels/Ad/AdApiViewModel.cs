@@ -18,5 +18,10 @@ namespace RalroVan.Domain.ViewModels.Ad
         public string? Problem { get; set; }
         public long Price { get; set; }
         public string Category { get; set; }
+        public DocStatus DocStatus { get; set; }
+        public string Image { get; set; }
+        public string City { get; set; }
+        public string ModelName { get; set; }
+        public bool IsInstant { get; set; }
     }
 }

@@ -1,7 +1,6 @@
 using RalroVan.Domain.Entities.Ads;
 using RalroVan.Domain.Entities.Cars;
 using Microsoft.AspNetCore.Http;
-using Galrerix.Domain.Entities.Ads;
 
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using RalroVan.Domain.Entities.CarFilter;
 using RalroVan.Domain.Entities.Media;
-using RalroVan.Domain.Entities.Others;
 using System.ComponentModel.DataAnnotations;
 
 namespace RalroVan.Domain.ViewModels.ModelDiversitiesViewModel

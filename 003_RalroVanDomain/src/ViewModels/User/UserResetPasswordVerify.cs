@@ -1,5 +1,4 @@
 using RalroVan.Domain;
-using RalroVan.Domain.Validations.User;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 

@@ -15,12 +15,12 @@ using System.Linq.Expressions;
 namespace Galrerix.WebSite.Controllers.Api
 {
     /// <summary>
-    /// The whole controller needs the Admin role on a Bearer token; only the actions marked
+    /// The whole controller needs the admin role on a Bearer token; only the actions marked
     /// AllowAnonymous are public.
     /// </summary>
     [Route("api/[controller]/[action]")]
     [ApiController]
-    [Authorize(AuthenticationSchemes = "Bearer", Roles = "Admin")]
+    [Authorize(AuthenticationSchemes = "Bearer", Roles = "admin")]
     [ApiExplorerSettings(IgnoreApi = false)]
     public class UnUsedCarController : Controller
     {

@@ -9,7 +9,6 @@ using RalroVan.Domain.Entities.Ads;
 using RalroVan.Domain.Entities.CarFilter;
 using RalroVan.Domain.ViewModels.Ad;
 using RalroVan.Persistence.Context;
-using RalroVan.Persistence.Migrations;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Identity;
@@ -106,7 +105,7 @@ namespace RalroVan.WebSite.Controllers.Api
 				ads = ads.Where(c => types.Contains(c.ModelId.ToString()));
 			}
 			// def type
-			if (request.DefType != Domain.Entities.Cars.DefType.None)
+			if (request.DefType != Domain.Entities.Cars.DefType.NoMatter)
 			{
 				ads = ads.Where(c => c.DefType == request.DefType);
 			}
@@ -288,7 +287,7 @@ namespace RalroVan.WebSite.Controllers.Api
                 DocStatus = c.DocStatus,
                 Image = Request.Scheme + "://" + Request.Host + "/Media/Ads/" + c.Images.FirstOrDefault(al => al.IsDefaultImage).ImageName,
 				City = c.City.Name,
-				ModelName = c.ModelDiversity.Persian + " " + c.BodyType.GetDisplayName(),
+				ModelName = c.ModelDiversity.CarTypeName + " " + c.BodyType.GetDisplayName(),
                 IsInstant = c.IsInstant
 
             }).ToListAsync();

@@ -419,7 +419,7 @@ namespace RalroVan.WebSite.Controllers.Api
             var adImage = _context.AdImages.Where(c => c.AdId == ad.Id)
                 .ToList();
            
-            _saveFileService.DeleteFIle(adImage.Select(c=>c.ImageName).ToList(),"Ad");
+            _saveFileService.DeleteFIle(adImage.Select(c=>c.ImageName).ToList(),"Ads");
             _context.AdImages.RemoveRange(adImage);
             _context.Ads.Remove(ad);
 
@@ -450,7 +450,7 @@ namespace RalroVan.WebSite.Controllers.Api
                 });
             }
 
-            _saveFileService.DeleteFIle(image.ImageName, "Ad");
+            _saveFileService.DeleteFIle(image.ImageName, "Ads");
             _context.AdImages.Remove(image);
 
             await _context.SaveChangesAsync();

@@ -497,7 +497,7 @@ namespace RalroVan.WebSite.Controllers.Api
                     await _context.SaveChangesAsync();
                 }
 
-                var result1 = await _payeGatewayService.GetPaymentToken(new Galrerix.Application.Services.PaymentGateway.Models.PaymentRequest
+                var result1 = await _payeGatewayService.GetPaymentToken(new PaymentRequest
                 {
                     CallBackUrl = "https://shop.example/verifyProductOrder",
                     OrderId = order.Id,

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static RalroVan.Common.Exceptions.ApiResultStatusCode;
 
 namespace Galrerix.WebSite.Areas.AdminCP.Controllers
 {

@@ -1,0 +1,75 @@
+using System.Text;
+using Galrerix.WebSite.CronJobs;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.IdentityModel.Tokens;
+using Newtonsoft.Json;
+using Quartz;
+using RalroVan.Application.Interfaces.Context;
+using RalroVan.Common.Services.SaveFile;
+using RalroVan.Domain.Entities.User;
+using RalroVan.Persistence.Context;
+
+var builder = WebApplication.CreateBuilder(args);
+var configuration = builder.Configuration;
+
+builder.Services.AddDbContext<DataBaseContext>(options =>
+    options.UseSqlite(configuration.GetConnectionString("Default")));
+builder.Services.AddScoped<IDataBaseContext>(services => services.GetRequiredService<DataBaseContext>());
+builder.Services.AddScoped<ISaveFileService, SaveFileService>();
+
+builder.Services.AddIdentity<UserApp, IdentityRole>()
+    .AddEntityFrameworkStores<DataBaseContext>()
+    .AddDefaultTokenProviders();
+builder.Services.ConfigureApplicationCookie(options => options.LoginPath = "/r-a-admin");
+builder.Services.AddAuthentication().AddJwtBearer("Bearer", options =>
+    options.TokenValidationParameters = new TokenValidationParameters
+    {
+        ValidIssuer = configuration["Jwt:Issuer"],
+        ValidAudience = configuration["Jwt:Audience"],
+        IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(configuration["Jwt:Key"]))
+    });
+
+builder.Services.AddControllersWithViews().AddNewtonsoftJson(options =>
+    options.SerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore);
+
+// Each cron job runs on the cron expression under CronJobs:{job name}.
+builder.Services.AddQuartz(quartz =>
+{
+    void Schedule<TJob>() where TJob : IJob
+    {
+        quartz.ScheduleJob<TJob>(trigger => trigger.WithCronSchedule(configuration[$"CronJobs:{typeof(TJob).Name}"]),
+            job => job.WithIdentity(typeof(TJob).Name));
+    }
+
+    Schedule<GetDivarAdsJob>();
+    Schedule<GetLastNewsJob>();
+    Schedule<BamaPriceJob>();
+    Schedule<RemoveExpireInstantAd>();
+    Schedule<RemoveExpireLadderAd>();
+});
+builder.Services.AddQuartzHostedService();
+
+var app = builder.Build();
+
+using (var scope = app.Services.CreateScope())
+{
+    scope.ServiceProvider.GetRequiredService<DataBaseContext>().Database.EnsureCreated();
+}
+
+if (!app.Environment.IsDevelopment())
+{
+    app.UseExceptionHandler("/Home/Error");
+}
+
+app.UseStaticFiles();
+app.UseRouting();
+app.UseAuthentication();
+app.UseAuthorization();
+
+app.MapControllerRoute("areas", "{area:exists}/{controller=Products}/{action=Index}/{id?}");
+app.MapControllerRoute("default", "{controller=Home}/{action=Index}/{id?}");
+
+app.Run();
+
+public partial class Program { }

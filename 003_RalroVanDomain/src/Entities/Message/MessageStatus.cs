@@ -1,0 +1,6 @@
+namespace RalroVan.Domain.Entities.Message
+{
+    public enum MessageStatus
+    {
+    }
+}

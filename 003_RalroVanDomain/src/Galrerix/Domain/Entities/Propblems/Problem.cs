@@ -1,0 +1,8 @@
+namespace Galrerix.Domain.Entities.Propblems
+{
+    public class Problem
+    {
+        public int Id { get; set; }
+        public string Description { get; set; }
+    }
+}
