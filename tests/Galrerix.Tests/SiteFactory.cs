@@ -14,6 +14,11 @@ public class SiteFactory : WebApplicationFactory<Program>
     public string Root { get; } = Directory.CreateTempSubdirectory("galrerix-").FullName;
     public string WebRoot => Path.Combine(Root, "wwwroot");
 
+    /// <summary>
+    /// Settings a test class puts over appsettings.json before the site starts.
+    /// </summary>
+    public Dictionary<string, string> Settings { get; } = new();
+
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
         Directory.CreateDirectory(WebRoot);
@@ -21,6 +26,8 @@ public class SiteFactory : WebApplicationFactory<Program>
         builder.UseWebRoot(WebRoot);
         foreach (var job in new[] { "GetDivarAdsJob", "GetLastNewsJob", "BamaPriceJob", "RemoveExpireInstantAd", "RemoveExpireLadderAd" })
             builder.UseSetting("CronJobs:" + job, "0 0 0 1 1 ? 2099");
+        foreach (var setting in Settings)
+            builder.UseSetting(setting.Key, setting.Value);
     }
 
     public T Db<T>(Func<DataBaseContext, T> work)
