@@ -9,7 +9,6 @@ namespace Galrerix.WebSite.Controllers.Api;
 
 [Route("api/[controller]/[action]")]
 [ApiExplorerSettings(IgnoreApi = false)]
-[AllowAnonymous]
 [ApiController]
 public class ProblemController : Controller
 {
@@ -20,6 +19,7 @@ public class ProblemController : Controller
     }
 
     [HttpPost]
+    [AllowAnonymous]
     public IActionResult SubmitProblem(Problem model)
     {
         if (!ModelState.IsValid) return BadRequest();

@@ -199,7 +199,7 @@ public class SellerController : ControllerBase
     private decimal GetPageCount(decimal rowsCount, decimal pageSize)
     {
         var res = (rowsCount / pageSize);
-        return (decimal)Math.Round(res, MidpointRounding.ToEven);
+        return Math.Ceiling(res);
     }
 
     [HttpPost]

@@ -119,9 +119,8 @@ namespace Galrerix.WebSite.Controllers.Api
             // Paging runs in memory over the fully loaded list, 16 items per page, so every
             // matching row is read from the database on each call.
             result.Data = Pagination.ToPaged(list.AsEnumerable(), request.Page, 16, out int rowsCount).ToList();
-            // RowsCount holds a page count, not a row count: rows divided by 16, rounded half to
-            // even. For example, 40 rows gives 2.5, which becomes 2, and 24 rows gives 1.5, which
-            // also becomes 2.
+            // RowsCount holds a page count, not a row count: rows divided by 16, rounded up, so
+            // 40 rows give 3 pages and 17 rows give 2.
             result.RowsCount = (int)GetPageCount(rowsCount, 16);
 
             return Ok(result);
@@ -211,7 +210,7 @@ namespace Galrerix.WebSite.Controllers.Api
         private decimal GetPageCount(decimal rowsCount,decimal pageSize)
         {
             var result=rowsCount/pageSize;
-            return Math.Round(result, MidpointRounding.ToEven);
+            return Math.Ceiling(result);
         }
 
     }

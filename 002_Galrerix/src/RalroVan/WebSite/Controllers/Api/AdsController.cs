@@ -113,7 +113,7 @@ namespace RalroVan.WebSite.Controllers.Api
 			//price
 			if (request.MaxPrice != null)
 			{
-				if (request.MaxPrice != null)
+				if (request.MinPrice != null)
 				{
 					ads = ads.Where(c => c.Price >= request.MinPrice && c.Price <= request.MaxPrice);
 				}
@@ -123,7 +123,7 @@ namespace RalroVan.WebSite.Controllers.Api
 			//operation
 			if (request.MaxOperation != null)
 			{
-				if (request.MaxOperation != null)
+				if (request.MinOperation != null)
 				{
 					ads = ads.Where(c => c.Operation >= request.MinOperation && c.Operation <= request.MaxOperation);
 				}

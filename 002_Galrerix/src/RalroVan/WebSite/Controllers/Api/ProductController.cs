@@ -37,7 +37,7 @@ public class ProductController : ControllerBase
             products = products.Where(c => c.Name.Contains(query));
 
         if (!string.IsNullOrEmpty(categorySlug))
-            products = products.Where(c => c.Name.Contains(categorySlug));
+            products = products.Where(c => c.ProductCategory.Slug == categorySlug);
 
         var productlist = await products.Select(c => new Product
         {
