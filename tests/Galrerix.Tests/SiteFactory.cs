@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using RalroVan.Persistence.Context;
@@ -7,7 +8,8 @@ using RalroVan.Persistence.Context;
 namespace Galrerix.Tests;
 
 /// <summary>
-/// The real startup on a fresh SQLite file and web root of its own; cron jobs never fire.
+/// The real startup on a fresh SQLite file and web root of its own. The Quartz scheduler is left
+/// out: it keeps the first host's logger in static state, which breaks the hosts started after it.
 /// </summary>
 public class SiteFactory : WebApplicationFactory<Program>
 {
@@ -24,10 +26,10 @@ public class SiteFactory : WebApplicationFactory<Program>
         Directory.CreateDirectory(WebRoot);
         builder.UseSetting("ConnectionStrings:Default", "Data Source=" + Path.Combine(Root, "site.db"));
         builder.UseWebRoot(WebRoot);
-        foreach (var job in new[] { "GetDivarAdsJob", "GetLastNewsJob", "BamaPriceJob", "RemoveExpireInstantAd", "RemoveExpireLadderAd" })
-            builder.UseSetting("CronJobs:" + job, "0 0 0 1 1 ? 2099");
         foreach (var setting in Settings)
             builder.UseSetting(setting.Key, setting.Value);
+        builder.ConfigureTestServices(services =>
+            services.Remove(services.Single(s => s.ImplementationType?.Name == "QuartzHostedService")));
     }
 
     public T Db<T>(Func<DataBaseContext, T> work)

@@ -38,8 +38,9 @@ builder.Services.AddQuartz(quartz =>
 {
     void Schedule<TJob>() where TJob : IJob
     {
-        quartz.ScheduleJob<TJob>(trigger => trigger.WithCronSchedule(configuration[$"CronJobs:{typeof(TJob).Name}"]),
-            job => job.WithIdentity(typeof(TJob).Name));
+        var name = typeof(TJob).Name;
+        var cron = configuration["CronJobs:" + name];
+        quartz.ScheduleJob<TJob>(trigger => trigger.WithCronSchedule(cron), job => job.WithIdentity(name));
     }
 
     Schedule<GetDivarAdsJob>();
