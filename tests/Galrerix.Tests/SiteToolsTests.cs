@@ -16,16 +16,6 @@ namespace Galrerix.Tests;
 /// </summary>
 public class SiteToolsTests(SiteFactory site) : IClassFixture<SiteFactory>
 {
-    public static MultipartFormDataContent Form(Dictionary<string, string> fields, string fileField = null, string fileName = "car.png")
-    {
-        var form = new MultipartFormDataContent();
-        foreach (var field in fields)
-            form.Add(new StringContent(field.Value), field.Key);
-        if (fileField != null)
-            form.Add(new ByteArrayContent(TestData.Png()), fileField, fileName);
-        return form;
-    }
-
     [Fact]
     public async Task ExhibitionRequestStoresTheLicence()
     {
@@ -36,9 +26,9 @@ public class SiteToolsTests(SiteFactory site) : IClassFixture<SiteFactory>
             ["Address"] = "خیابان", ["Phone"] = "0411000", ["Mobile"] = "09140000000"
         };
         var client = site.CreateClient();
-        Assert.Equal(400, (int)(await client.PostAsync("/api/Exhibitions/ExhibitionRequest", Form(fields))).StatusCode);
+        Assert.Equal(400, (int)(await client.PostAsync("/api/Exhibitions/ExhibitionRequest", TestData.Form(fields))).StatusCode);
 
-        var reply = await SiteFactory.Json(await client.PostAsync("/api/Exhibitions/ExhibitionRequest", Form(fields, "DocImage")));
+        var reply = await SiteFactory.Json(await client.PostAsync("/api/Exhibitions/ExhibitionRequest", TestData.Form(fields, "DocImage")));
         Assert.True((bool)reply["isSuccess"]);
         var request = site.Db(db => db.ExhibitionRequests.Single());
         Assert.False(request.IsConfirm);
@@ -86,7 +76,7 @@ public class SiteToolsTests(SiteFactory site) : IClassFixture<SiteFactory>
     public async Task CompressSavesWatermarkedImagesAndDivarAdsAreRemoved()
     {
         var before = Directory.Exists(site.MediaPath("Ads", "")) ? Directory.GetFiles(site.MediaPath("Ads", "")) : [];
-        var response = await site.CreateClient().PostAsync("/compress", Form(new(), "files"));
+        var response = await site.CreateClient().PostAsync("/compress", TestData.Form(new(), "files"));
         response.EnsureSuccessStatusCode();
         var saved = Directory.GetFiles(site.MediaPath("Ads", "")).Except(before).Single();
         Assert.EndsWith(".jpg", saved);

@@ -38,6 +38,19 @@ public static class TestData
     }
 
     /// <summary>
+    /// A multipart form with a PNG in each named file field.
+    /// </summary>
+    public static MultipartFormDataContent Form(Dictionary<string, string> fields, params string[] fileFields)
+    {
+        var form = new MultipartFormDataContent();
+        foreach (var field in fields)
+            form.Add(new StringContent(field.Value), field.Key);
+        foreach (var fileField in fileFields)
+            form.Add(new ByteArrayContent(Png()), fileField, "car.png");
+        return form;
+    }
+
+    /// <summary>
     /// A small PNG of one colour.
     /// </summary>
     public static byte[] Png(int width = 200, int height = 120)

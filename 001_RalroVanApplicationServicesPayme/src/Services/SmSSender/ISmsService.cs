@@ -4,5 +4,6 @@ namespace RalroVan.Application.Services.SmSSender
     {
         Task SendOrderSms(string phoneNumber, string fullName);
         Task SendInfoSellerAgent(string phoneNumber, string fullName);
+        Task SendResetPasswordCode(string phoneNumber, string code);
     }
 }

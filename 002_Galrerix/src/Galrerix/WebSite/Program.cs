@@ -6,6 +6,8 @@ using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Quartz;
 using RalroVan.Application.Interfaces.Context;
+using RalroVan.Application.Services.PaymentGateway;
+using RalroVan.Application.Services.SmSSender;
 using RalroVan.Common.Services.SaveFile;
 using RalroVan.Domain.Entities.User;
 using RalroVan.Persistence.Context;
@@ -17,6 +19,8 @@ builder.Services.AddDbContext<DataBaseContext>(options =>
     options.UseSqlite(configuration.GetConnectionString("Default")));
 builder.Services.AddScoped<IDataBaseContext>(services => services.GetRequiredService<DataBaseContext>());
 builder.Services.AddScoped<ISaveFileService, SaveFileService>();
+builder.Services.AddHttpClient<IPaymentGatewayService, PaymentGatewayService>();
+builder.Services.AddHttpClient<ISmsService, SmsService>();
 
 builder.Services.AddIdentity<UserApp, IdentityRole>()
     .AddEntityFrameworkStores<DataBaseContext>()
