@@ -651,7 +651,7 @@ namespace RalroVan.WebSite.Controllers.Api
 
                 var paymentVerifyResult = await _payeGatewayService.VerifyPayment(new Galrerix.Application.Services.PaymentGateway.Models.PaymentVerifyRequest
                 {
-                    Amount = order.Price,
+                    Amount = order.FinalPrice,
                     Trans_id = trans_id
                 });
 
