@@ -6,12 +6,16 @@ using Microsoft.IdentityModel.Tokens;
 using Newtonsoft.Json;
 using Quartz;
 using RalroVan.Application.Interfaces.Context;
+using RalroVan.Common;
 using RalroVan.Common.Services.SaveFile;
 using RalroVan.Domain.Entities.User;
 using RalroVan.Persistence.Context;
 
 var builder = WebApplication.CreateBuilder(args);
 var configuration = builder.Configuration;
+
+// The base addresses of the sites the scrapers and cron jobs read.
+WebSites.Load(configuration.GetSection("WebSites"));
 
 builder.Services.AddDbContext<DataBaseContext>(options =>
     options.UseSqlite(configuration.GetConnectionString("Default")));

@@ -26,7 +26,7 @@ namespace Galrerix.WebSite.CronJobs
             HtmlWeb web = new HtmlWeb();
             web.UseCookies = true;
 
-            var html = web.Load("https://bama.ir/price");
+            var html = web.Load(WebSites.Bama + "/price");
             var list = html.DocumentNode
                .Descendants()
                .First(n => n.HasClass("price-page-listing")).ChildNodes

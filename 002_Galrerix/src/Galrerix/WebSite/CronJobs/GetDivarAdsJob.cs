@@ -32,7 +32,7 @@ namespace Galrerix.WebSite.CronJobs
         {
             Console.WriteLine("start divar job");
 
-            var url = "https://divar.ir/s/iran/car";
+            var url = WebSites.Divar + "/s/iran/car";
 
             var web = new HtmlWeb();
 
@@ -48,7 +48,7 @@ namespace Galrerix.WebSite.CronJobs
                 try
                 {
 
-                    var html = await web2.LoadFromWebAsync("https://divar.ir" + item.FirstChild.GetAttributeValue("href", ""));
+                    var html = await web2.LoadFromWebAsync(WebSites.Divar + item.FirstChild.GetAttributeValue("href", ""));
 
                     HtmlNode _html = html.DocumentNode;
                     var adHtml = _html.SelectSingleNode("//div[@class='post-page__section--padded']");
@@ -63,7 +63,7 @@ namespace Galrerix.WebSite.CronJobs
                     }
                     Ad ad = new();
 
-                    ad.Link = "https://divar.ir" + item.FirstChild.GetAttributeValue("href", "");
+                    ad.Link = WebSites.Divar + item.FirstChild.GetAttributeValue("href", "");
 
                     if (_context.Ads.Any(c => c.Link == ad.Link))
                     {
@@ -132,7 +132,7 @@ namespace Galrerix.WebSite.CronJobs
                     var req = choobe[choobe.Count - 2].LastChild.InnerText;
                     ad.AdStatus = AdStatus.Accepted;
                     ad.AdType = AdType.Normal;
-                    ad.Link = "https://divar.ir" + item.FirstChild.GetAttributeValue("href", "");
+                    ad.Link = WebSites.Divar + item.FirstChild.GetAttributeValue("href", "");
                     ad.BodyType = (BodyType)Enum.Parse(typeof(BodyType), car.BodyTypeEnglish);
                     ad.CreatedDate = DateTime.Now;
                     if (req == "نقدی")

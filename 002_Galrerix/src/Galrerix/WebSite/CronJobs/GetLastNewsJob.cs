@@ -1,4 +1,5 @@
 using RalroVan.Application.Interfaces.Context;
+using RalroVan.Common;
 using RalroVan.Common.Services.SaveFile;
 using RalroVan.Domain.Entities.Newses;
 using HtmlAgilityPack;
@@ -33,7 +34,7 @@ namespace Galrerix.WebSite.CronJobs
 
             HtmlWeb web = new HtmlWeb();
 
-            var html = web.Load(@"https://www.donyayekhodro.com/");
+            var html = web.Load(WebSites.DonyayeKhodro + "/");
 
             var hrefNews = html.DocumentNode.SelectNodes(@"//section[@id='box3']//li[1]")
                 .First().ChildNodes[1].FirstChild.GetAttributeValue("href", "");
@@ -41,7 +42,7 @@ namespace Galrerix.WebSite.CronJobs
 
             HtmlWeb web1 = new HtmlWeb();
 
-            var html1 = web1.Load(@"https://www.donyayekhodro.com" + hrefNews);
+            var html1 = web1.Load(WebSites.DonyayeKhodro + hrefNews);
 
 
             var url = hrefNews.Split("/");

@@ -24,7 +24,7 @@ public class CarInspectionController : Controller
     public async Task<IActionResult> SetCategories()
     {
         HtmlWeb web = new HtmlWeb();
-        var doc = await web.LoadFromWebAsync("https://bama.ir/car-reviews");
+        var doc = await web.LoadFromWebAsync(WebSites.Bama + "/car-reviews");
 
         var div = doc.DocumentNode.SelectSingleNode("//div[@class='grid-outer']").ChildNodes[1].ChildNodes
             .Where((item, index) => index % 2 != 0).ToList();
@@ -92,7 +92,7 @@ public class CarInspectionController : Controller
     [HttpGet("/tsts")]
     public async Task<IActionResult> Test()
     {
-        await GetCar("https://bama.ir/car-reviews/mazda/2ir-specs-1066", 1);
+        await GetCar(WebSites.Bama + "/car-reviews/mazda/2ir-specs-1066", 1);
         return Ok();
     }
 

@@ -24,7 +24,7 @@ public class DivarWebScrapController : Controller
     {
         Console.WriteLine("start divar job");
         HtmlWeb web = new HtmlWeb();
-        var doc = await web.LoadFromWebAsync("https://divar.ir/s/iran/car");
+        var doc = await web.LoadFromWebAsync(WebSites.Divar + "/s/iran/car");
 
         var div = doc.DocumentNode.SelectSingleNode("//div[@class='browse-post-list-_-f3858']").ChildNodes;
         div.Remove(0);
@@ -33,7 +33,7 @@ public class DivarWebScrapController : Controller
             try
             {
                 var newWeb = new HtmlWeb();
-                var newDoc = await newWeb.LoadFromWebAsync("https://divar.ir" + item.FirstChild.GetAttributeValue("href",
+                var newDoc = await newWeb.LoadFromWebAsync(WebSites.Divar + item.FirstChild.GetAttributeValue("href",
                     ""));
                 HtmlNode _html = newDoc.DocumentNode;
                 var divs = _html.SelectSingleNode("//div[@class='post-page__section--padded']").ChildNodes
@@ -44,7 +44,7 @@ public class DivarWebScrapController : Controller
                 if (percent > 51)
                     continue;
                 Ad ad = new Ad();
-                ad.Link = "https://divar.ir" + item.FirstChild.GetAttributeValue("href", "");
+                ad.Link = WebSites.Divar + item.FirstChild.GetAttributeValue("href", "");
                 if (_context.Ads.Any(c => c.Link == ad.Link))
                     continue;
                 var title = _html.SelectSingleNode("//div[@class='kt-page-title__texts']");
@@ -80,7 +80,7 @@ public class DivarWebScrapController : Controller
                 var finalDescription = carInfos[carInfos.Count - 2].LastChild.InnerText;
                 ad.AdStatus = AdStatus.Confirmed;
                 ad.AdType = AdType.OfficeAd;
-                ad.Link = "https://divar.ir" + item.FirstChild.GetAttributeValue("href", "");
+                ad.Link = WebSites.Divar + item.FirstChild.GetAttributeValue("href", "");
                 ad.BodyType = (BodyType)Enum.Parse(typeof(BodyType), car.BodyTypeEnglish);
                 ad.CreatedDate = DateTime.Now;
                 if (finalDescription == "نقدی")

@@ -24,7 +24,7 @@ public class MotoYadakController : Controller
         for(int i = 0; i < 1; i++)
         {
         var web = new HtmlWeb();
-        var doc = await web.LoadFromWebAsync($"https://www.motoyadak.com/product-category/oil/");
+        var doc = await web.LoadFromWebAsync($"{WebSites.MotoYadak}/product-category/oil/");
 
         var products = doc.DocumentNode.SelectNodes("//div[@class='th-product-card__name']");
         System.Console.WriteLine($"start page {i + 1}");

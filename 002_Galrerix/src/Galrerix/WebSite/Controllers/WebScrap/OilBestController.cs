@@ -29,7 +29,7 @@ public class OilBestController : Controller
     public async Task<IActionResult> GetCategories()
     {
         HtmlWeb web = new HtmlWeb();
-        var htmlDoc = await web.LoadFromWebAsync("https://oilbest.ir/car-brands/");
+        var htmlDoc = await web.LoadFromWebAsync(RalroVan.Common.WebSites.OilBest + "/car-brands/");
         var nodes = htmlDoc.DocumentNode.SelectNodes("//div[contains(@class,'wpb_single_image')]");
         nodes.Remove(0);
         foreach (var element in nodes)
@@ -43,7 +43,7 @@ public class OilBestController : Controller
             CarBrand model = new CarBrand
             {
                 Title = element.ChildNodes[1].InnerText,
-                Image = _save.DownloadFileFromUrl("https://oilbest.ir/"+img.GetAttributeValue("src",""), img.GetAttributeValue("alt","")+".jpg","oil"),            
+                Image = _save.DownloadFileFromUrl(RalroVan.Common.WebSites.OilBest + "/"+img.GetAttributeValue("src",""), img.GetAttributeValue("alt","")+".jpg","oil"),            
                 
             };
             _context.CarBrands.Add(model);
@@ -57,7 +57,7 @@ public class OilBestController : Controller
     public async Task<IActionResult> GetDetails()
     {
         HtmlWeb web = new HtmlWeb();
-        var htmlDoc = await web.LoadFromWebAsync("https://oilbest.ir/category/car-brands/suzuki/");
+        var htmlDoc = await web.LoadFromWebAsync(RalroVan.Common.WebSites.OilBest + "/category/car-brands/suzuki/");
         var nodes = htmlDoc.DocumentNode.SelectNodes("//div[@class='readmore']");
         System.Console.WriteLine("get cars : "+ nodes.Count+ " ..." );
         foreach(var element in nodes){
@@ -77,7 +77,7 @@ public class OilBestController : Controller
                 }
         
             carDetail.CarBrandId = 28;
-            carDetail.Image = _save.DownloadFileFromUrl("https://oilbest.ir/"+image.GetAttributeValue("src",""), DateTime.Now.Ticks+".jpg","oil-car");
+            carDetail.Image = _save.DownloadFileFromUrl(RalroVan.Common.WebSites.OilBest + "/"+image.GetAttributeValue("src",""), DateTime.Now.Ticks+".jpg","oil-car");
             _context.CarDetails.Add(carDetail);
             await _context.SaveChangesAsync(CancellationToken.None);
             }

@@ -26,7 +26,7 @@ public class RavanMotorController : Controller
         {
         System.Console.WriteLine($"start get page {i + 1}");
         var web = new HtmlWeb();
-        var doc = await web.LoadFromWebAsync("https://www.ravanmotor.com/c/30/%D9%81%DB%8C%D9%84%D8%AA%D8%B1-%DA%A9%D8%A7%D8%A8%DB%8C%D9%86");
+        var doc = await web.LoadFromWebAsync(WebSites.RavanMotor + "/c/30/%D9%81%DB%8C%D9%84%D8%AA%D8%B1-%DA%A9%D8%A7%D8%A8%DB%8C%D9%86");
 
         var products = doc.DocumentNode.SelectNodes("//div[@class='mosaic-item text-center mb-3 px-1 px-md-2 col-6 col-sm-6 col-md-4 col-lg-4 col-xl-3']");
         foreach (var element in products)

@@ -47,7 +47,7 @@ public class CalculateCarPriceController : ControllerBase
             // The three escaped condition values and the kilometer figure go into the query
             // string, and the colour is always white.
             var htmlDocument = await web.LoadFromWebAsync(
-                $"https://www.hamrah-mechanic.com/carprice/{brand}/{carModel}/{year}/{typeId}/?bodycondition={bodyCondition}&clr=ColorWhite&replacedparts={replacedParts}&kilometer={kilometer}");
+                $"{WebSites.HamrahMechanic}/carprice/{brand}/{carModel}/{year}/{typeId}/?bodycondition={bodyCondition}&clr=ColorWhite&replacedparts={replacedParts}&kilometer={kilometer}");
 
 
             timer.Stop();

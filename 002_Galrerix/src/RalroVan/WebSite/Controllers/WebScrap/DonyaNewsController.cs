@@ -1,4 +1,5 @@
 using RalroVan.Application.Interfaces.Context;
+using RalroVan.Common;
 using RalroVan.Common.Services.SaveFile;
 using RalroVan.Domain.Entities.Newses;
 using HtmlAgilityPack;
@@ -22,12 +23,12 @@ public class DonyaNewsController : Controller
 
     {
         var web = new HtmlWeb();
-        var sd = await web.LoadFromWebAsync("https://www.donyayekhodro.com/");
+        var sd = await web.LoadFromWebAsync(WebSites.DonyayeKhodro + "/");
         var lastnews = sd.DocumentNode.SelectNodes("//section[@id='box3']//li[1]")!.First().ChildNodes[1].FirstChild
             .GetAttributeValue("href", "");
 
         var web2 = new HtmlWeb();
-        var sd2 = await web2.LoadFromWebAsync("https://www.donyayekhodro.com" + lastnews);
+        var sd2 = await web2.LoadFromWebAsync(WebSites.DonyayeKhodro + lastnews);
 
         var url = lastnews.Split("/");
 
