@@ -1,6 +1,8 @@
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json.Linq;
 using RalroVan.Persistence.Context;
 
@@ -26,6 +28,9 @@ public class SiteFactory : WebApplicationFactory<Program>
         builder.UseWebRoot(WebRoot);
         foreach (var job in new[] { "GetDivarAdsJob", "GetLastNewsJob", "BamaPriceJob", "RemoveExpireInstantAd", "RemoveExpireLadderAd" })
             builder.UseSetting("CronJobs:" + job, "0 0 0 1 1 ? 2099");
+        // Quartz keeps a site's logger factory in static state, where a site disposed before another
+        // starts would leave a disposed one; every site shares one that is never disposed.
+        builder.ConfigureServices(services => services.AddSingleton<ILoggerFactory>(NullLoggerFactory.Instance));
         foreach (var setting in Settings)
             builder.UseSetting(setting.Key, setting.Value);
     }
