@@ -42,7 +42,10 @@ builder.Services.AddQuartz(quartz =>
 {
     void Schedule<TJob>() where TJob : IJob
     {
-        quartz.ScheduleJob<TJob>(trigger => trigger.WithCronSchedule(configuration[$"CronJobs:{typeof(TJob).Name}"]),
+        // Read here, not inside the trigger lambda: the compiler keeps one delegate for that lambda
+        // across the type arguments, so every job would get the first job's expression.
+        var cron = configuration[$"CronJobs:{typeof(TJob).Name}"];
+        quartz.ScheduleJob<TJob>(trigger => trigger.WithCronSchedule(cron),
             job => job.WithIdentity(typeof(TJob).Name));
     }
 
