@@ -31,6 +31,8 @@ public class SiteFactory : WebApplicationFactory<Program>
         // Quartz keeps a site's logger factory in static state, where a site disposed before another
         // starts would leave a disposed one; every site shares one that is never disposed.
         builder.ConfigureServices(services => services.AddSingleton<ILoggerFactory>(NullLoggerFactory.Instance));
+        foreach (var setting in StandIn.Settings)
+            builder.UseSetting(setting.Key, setting.Value);
         foreach (var setting in Settings)
             builder.UseSetting(setting.Key, setting.Value);
     }

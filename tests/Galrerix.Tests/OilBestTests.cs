@@ -1,0 +1,31 @@
+namespace Galrerix.Tests;
+
+public class OilBestTests(SiteFactory site) : IClassFixture<SiteFactory>
+{
+    [Fact]
+    public async Task BrandsAndSuzukiDetailsAreStoredAndRemoved()
+    {
+        var client = site.CreateClient();
+        (await client.GetAsync("/oil-best")).EnsureSuccessStatusCode();
+        var brand = site.Db(db => Assert.Single(db.CarBrands.ToList()));
+        Assert.Equal(("سوزوکی", "suzuki.jpg"), (brand.Title, brand.Image));
+        Assert.True(File.Exists(site.MediaPath("oil", "suzuki.jpg")));
+
+        (await client.GetAsync("/get-det")).EnsureSuccessStatusCode();
+        (await client.GetAsync("/get-det")).EnsureSuccessStatusCode();
+        var details = site.Db(db => db.CarDetails.OrderBy(d => d.Id).ToList());
+        Assert.Equal(new[] { "سوزوکی ویتارا", "سوزوکی گرند ویتارا", "سوزوکی ویتارا", "سوزوکی گرند ویتارا" }, details.Select(d => d.Name));
+        Assert.All(details, d =>
+        {
+            Assert.Equal(28, d.CarBrandId);
+            Assert.Contains("روغن موتور: 5W30", d.Description);
+            Assert.True(File.Exists(site.MediaPath("oil-car", d.Image)));
+        });
+
+        // /rm-dd keeps one detail of each name; rm-o removes the brands.
+        (await client.GetAsync("/rm-dd")).EnsureSuccessStatusCode();
+        Assert.Equal(new[] { "سوزوکی ویتارا", "سوزوکی گرند ویتارا" }, site.Db(db => db.CarDetails.OrderBy(d => d.Id).Select(d => d.Name).ToList()));
+        (await client.GetAsync("/rm-o")).EnsureSuccessStatusCode();
+        Assert.Equal(0, site.Db(db => db.CarBrands.Count()));
+    }
+}
