@@ -26,6 +26,8 @@ public class SiteFactory : WebApplicationFactory<Program>
         Directory.CreateDirectory(WebRoot);
         builder.UseSetting("ConnectionStrings:Default", "Data Source=" + Path.Combine(Root, "site.db"));
         builder.UseWebRoot(WebRoot);
+        foreach (var setting in StandIn.Settings)
+            builder.UseSetting(setting.Key, setting.Value);
         foreach (var setting in Settings)
             builder.UseSetting(setting.Key, setting.Value);
         builder.ConfigureTestServices(services =>

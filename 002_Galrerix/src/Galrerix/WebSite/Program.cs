@@ -8,12 +8,16 @@ using Quartz;
 using RalroVan.Application.Interfaces.Context;
 using RalroVan.Application.Services.PaymentGateway;
 using RalroVan.Application.Services.SmSSender;
+using RalroVan.Common;
 using RalroVan.Common.Services.SaveFile;
 using RalroVan.Domain.Entities.User;
 using RalroVan.Persistence.Context;
 
 var builder = WebApplication.CreateBuilder(args);
 var configuration = builder.Configuration;
+
+// The base addresses of the sites the scrapers and cron jobs read.
+WebSites.Load(configuration.GetSection("WebSites"));
 
 builder.Services.AddDbContext<DataBaseContext>(options =>
     options.UseSqlite(configuration.GetConnectionString("Default")));
@@ -42,9 +46,11 @@ builder.Services.AddQuartz(quartz =>
 {
     void Schedule<TJob>() where TJob : IJob
     {
-        var name = typeof(TJob).Name;
-        var cron = configuration["CronJobs:" + name];
-        quartz.ScheduleJob<TJob>(trigger => trigger.WithCronSchedule(cron), job => job.WithIdentity(name));
+        // Read here, not inside the trigger lambda: the compiler keeps one delegate for that lambda
+        // across the type arguments, so every job would get the first job's expression.
+        var cron = configuration[$"CronJobs:{typeof(TJob).Name}"];
+        quartz.ScheduleJob<TJob>(trigger => trigger.WithCronSchedule(cron),
+            job => job.WithIdentity(typeof(TJob).Name));
     }
 
     Schedule<GetDivarAdsJob>();
