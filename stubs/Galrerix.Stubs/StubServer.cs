@@ -27,6 +27,8 @@ public static class StubServer
         app.MapMotoYadak();
         app.MapOilBest();
         app.MapRavanMotor();
+        app.MapNextPay();
+        app.MapSms();
 
         app.Start();
         return app;

@@ -14,7 +14,9 @@ public static class StandIn
 
     public static readonly Dictionary<string, string> Settings =
         new[] { "Bama", "Divar", "DonyayeKhodro", "HamrahMechanic", "MotoYadak", "OilBest", "RavanMotor" }
-            .ToDictionary(site => "WebSites:" + site, site => Url + "/" + site.ToLowerInvariant());
+            .ToDictionary(site => "WebSites:" + site, site => Url + "/" + site.ToLowerInvariant())
+            .Append(new("PaymentGateway:BaseUrl", Url + "/nextpay")).Append(new("Sms:Url", Url + "/sms/send"))
+            .ToDictionary();
 
     /// <summary>
     /// Runs a cron job now, the way Quartz would: made in a scope of the site's services.
