@@ -83,7 +83,7 @@ public class SiteToolsTests(SiteFactory site) : IClassFixture<SiteFactory>
         using (var image = SKBitmap.Decode(saved))
         {
             Assert.Equal(200, image.Width);
-            Assert.NotEqual(image.GetPixel(10, 10), image.GetPixel(190, 110));
+            Assert.Contains(image.Pixels, pixel => pixel.Red > 150);
         }
 
         var name = Path.GetFileName(saved);
