@@ -41,12 +41,12 @@ public class MyAdsTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.False(images[0].IsDefaultImage);
         Assert.Equal(800, site.Db(db => db.Ads.Find(ad.Id)).Price);
 
-        Assert.False((bool)(await SiteFactory.Json(await other.PostAsync($"/api/AdsManagement/DeleteAdImage?id={images[0].Id}", null)))["isSuccess"]);
-        Assert.True((bool)(await SiteFactory.Json(await client.PostAsync($"/api/AdsManagement/DeleteAdImage?id={images[0].Id}", null)))["isSuccess"]);
+        Assert.False((bool)(await SiteFactory.Post(other, $"/api/AdsManagement/DeleteAdImage?id={images[0].Id}"))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(client, $"/api/AdsManagement/DeleteAdImage?id={images[0].Id}"))["isSuccess"]);
         Assert.False(File.Exists(site.MediaPath("Ads", images[0].ImageName)));
 
-        Assert.False((bool)(await SiteFactory.Json(await other.PostAsync($"/api/AdsManagement/DeleteAd?id={ad.Id}", null)))["isSuccess"]);
-        Assert.True((bool)(await SiteFactory.Json(await client.PostAsync($"/api/AdsManagement/DeleteAd?id={ad.Id}", null)))["isSuccess"]);
+        Assert.False((bool)(await SiteFactory.Post(other, $"/api/AdsManagement/DeleteAd?id={ad.Id}"))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(client, $"/api/AdsManagement/DeleteAd?id={ad.Id}"))["isSuccess"]);
         Assert.False(File.Exists(site.MediaPath("Ads", images[1].ImageName)));
         Assert.False(site.Db(db => db.Ads.Any() || db.AdImages.Any()));
 

@@ -35,13 +35,13 @@ public class NewCarsAdminTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.False(File.Exists(site.MediaPath("UnUsedCar", (string)images[1]["imageSrc"])));
 
         Assert.True((bool)(await SiteFactory.Json(await admin.PostAsJsonAsync("/api/UnUsedCar/ChangePrice", new { Id = car.Id, Price = 700 })))["isSuccess"]);
-        Assert.True((bool)(await SiteFactory.Json(await admin.PostAsync($"/api/UnUsedCar/ChangePriceType?unUsedCarId={car.Id}", null)))["isSuccess"]);
-        Assert.True((bool)(await SiteFactory.Json(await admin.PostAsync($"/api/UnUsedCar/ChangeIsAvailable?unUsedCarId={car.Id}", null)))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(admin, $"/api/UnUsedCar/ChangePriceType?unUsedCarId={car.Id}"))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(admin, $"/api/UnUsedCar/ChangeIsAvailable?unUsedCarId={car.Id}"))["isSuccess"]);
         car = site.Db(db => db.UnusedCars.Single());
         Assert.Equal((700L, UnUsedCarPriceType.ConsultationPrice, false), (car.FinalPrice, car.PriceType, car.IsAvailable));
-        Assert.False((bool)(await SiteFactory.Json(await admin.PostAsync("/api/UnUsedCar/ChangeIsAvailable?unUsedCarId=999", null)))["isSuccess"]);
+        Assert.False((bool)(await SiteFactory.Post(admin, "/api/UnUsedCar/ChangeIsAvailable?unUsedCarId=999"))["isSuccess"]);
 
-        Assert.True((bool)(await SiteFactory.Json(await admin.PostAsync($"/api/UnUsedCar/Delete?unUsedCarId={car.Id}", null)))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(admin, $"/api/UnUsedCar/Delete?unUsedCarId={car.Id}"))["isSuccess"]);
         Assert.False(site.Db(db => db.UnusedCars.Any() || db.Images.Any()));
         Assert.All(srcs, src => Assert.False(File.Exists(site.MediaPath("UnUsedCar", src))));
     }

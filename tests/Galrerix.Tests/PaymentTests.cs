@@ -16,9 +16,6 @@ namespace Galrerix.Tests;
 /// </summary>
 public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
 {
-    private static async Task<JToken> Post(HttpClient client, string url, object body = null) =>
-        await SiteFactory.Json(body == null ? await client.PostAsync(url, null) : await client.PostAsJsonAsync(url, body));
-
     private static string TransId(string gatewayUrl)
     {
         Assert.StartsWith("https://nextpay.org/nx/gateway/payment/", gatewayUrl);
@@ -38,10 +35,10 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
         var cityId = site.Db(db => TestData.AddCatalogue(db, "ساری").CityId);
         var client = site.CreateClient();
         var request = new { Name = "حسن", Family = "احمدی", PhoneNumber = "09130000001", Phone = "0111", CityId = cityId, Address = "ساری" };
-        Assert.True((bool)(await Post(client, "/api/Seller/BecomeASeller", request))["isSuccess"]);
-        Assert.False((bool)(await Post(client, "/api/Seller/BecomeASeller", request))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(client, "/api/Seller/BecomeASeller", request))["isSuccess"]);
+        Assert.False((bool)(await SiteFactory.Post(client, "/api/Seller/BecomeASeller", request))["isSuccess"]);
         await Auth.CreateUser(site, "09130000002");
-        Assert.True((bool)(await Post(client, "/api/Seller/BecomeASeller", request with { PhoneNumber = "09130000002" }))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(client, "/api/Seller/BecomeASeller", request with { PhoneNumber = "09130000002" }))["isSuccess"]);
         foreach (var phone in new[] { "09130000001", "09130000002" })
         {
             Assert.Contains(Sms.Messages, m => m.Receptor == phone && m.Text.Contains("حسن احمدی"));
@@ -50,14 +47,14 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
         }
         Assert.Null(await Auth.Login(client, "09130000001", "x"));
 
-        Assert.False((bool)(await Post(client, "/api/User/ResetPassword", new { PhoneNumber = "09139999999" }))["isSuccess"]);
-        Assert.True((bool)(await Post(client, "/api/User/ResetPassword", new { PhoneNumber = "09130000001" }))["isSuccess"]);
+        Assert.False((bool)(await SiteFactory.Post(client, "/api/User/ResetPassword", new { PhoneNumber = "09139999999" }))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(client, "/api/User/ResetPassword", new { PhoneNumber = "09130000001" }))["isSuccess"]);
         var messages = await new HttpClient().GetFromJsonAsync<JsonArray>(StandIn.Url + "/sms/messages");
         var code = Regex.Match((string)messages.Last(m => (string)m["receptor"] == "09130000001")["text"], @"\d{6}").Value;
         var verify = new { PhoneNumber = "09130000001", NewPassword = Auth.Password, ConfirmNewPassword = Auth.Password, Code = "x" + code };
-        Assert.False((bool)(await Post(client, "/api/User/ResetPasswordVerify", verify))["isSuccess"]);
-        Assert.False((bool)(await Post(client, "/api/User/ResetPasswordVerify", verify with { PhoneNumber = "09139999999", Code = code }))["isSuccess"]);
-        Assert.True((bool)(await Post(client, "/api/User/ResetPasswordVerify", verify with { Code = code }))["isSuccess"]);
+        Assert.False((bool)(await SiteFactory.Post(client, "/api/User/ResetPasswordVerify", verify))["isSuccess"]);
+        Assert.False((bool)(await SiteFactory.Post(client, "/api/User/ResetPasswordVerify", verify with { PhoneNumber = "09139999999", Code = code }))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(client, "/api/User/ResetPasswordVerify", verify with { Code = code }))["isSuccess"]);
 
         client.DefaultRequestHeaders.Authorization = new("Bearer", await Auth.Login(client, "09130000001"));
         Assert.Equal(0, (int)(await SiteFactory.Json(await client.GetAsync("/api/Seller/GetProduct")))["rowsCount"]);
@@ -86,7 +83,7 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
         var callback = await WithToken(client);
         foreach (var (action, verify, price) in new[] { ("InstantAds", "verifyInstant", 20000L), ("LadderAds", "verifyledder", 30000L) })
         {
-            var transId = TransId((string)(await Post(client, $"/api/AdsManagement/{action}?id={adId}"))["url"]);
+            var transId = TransId((string)(await SiteFactory.Post(client, $"/api/AdsManagement/{action}?id={adId}"))["url"]);
             var payment = NextPay.Payments[transId];
             Assert.Equal(price, payment.Amount);
             var url = $"/{verify}?trans_id={transId}&order_id={payment.OrderId}&np_status=OK&amount={price}";
@@ -116,13 +113,13 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
         foreach (var (phone, code, price) in new[] { ("09130000021", null, 2000L), ("09130000022", "SHOP100", 1900L) })
         {
             var (client, userId) = await Auth.SignedIn(site, phone);
-            await Post(client, "/api/Orders/AddToCart", new { Id = product, Count = 2 });
+            await SiteFactory.Post(client, "/api/Orders/AddToCart", new { Id = product, Count = 2 });
             var orderId = site.Db(db => db.UserOrders.Single(o => o.UserId == userId).Id);
-            await Post(client, "/api/Orders/SetOrderAddress", new { Id = orderId, FullName = "نرگس", FullAddress = "قم", PhoneNumber = phone, PostCode = "1" });
+            await SiteFactory.Post(client, "/api/Orders/SetOrderAddress", new { Id = orderId, FullName = "نرگس", FullAddress = "قم", PhoneNumber = phone, PostCode = "1" });
             if (code != null)
-                Assert.True((bool)(await Post(client, "/api/Orders/SetOrderDiscount", new { OrderId = orderId, Code = code }))["isSuccess"]);
+                Assert.True((bool)(await SiteFactory.Post(client, "/api/Orders/SetOrderDiscount", new { OrderId = orderId, Code = code }))["isSuccess"]);
 
-            var transId = TransId((string)(await Post(client, $"/api/Orders/SubmitCart?cartId={orderId}"))["redirectUrl"]);
+            var transId = TransId((string)(await SiteFactory.Post(client, $"/api/Orders/SubmitCart?cartId={orderId}"))["redirectUrl"]);
             Assert.Equal(price, NextPay.Payments[transId].Amount);
             Assert.Equal(price, site.Db(db => db.UserOrders.Find(orderId).FinalPrice));
 
@@ -146,15 +143,15 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(401, (int)(await site.CreateClient().PostAsJsonAsync("/api/RequestForCar/RequestBuyCar", buy)).StatusCode);
 
         var (client, userId) = await Auth.SignedIn(site, "09130000031");
-        Assert.True((bool)(await Post(client, "/api/RequestForCar/RequestBuyCar", buy))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(client, "/api/RequestForCar/RequestBuyCar", buy))["isSuccess"]);
         var sell = new { FullName = "امیر", PhoneNumber = "09130000031", OperationCount = 100, SellPackageId = packageId, CityId = c.CityId, ModelId = c.ModelId, ModelDiversityId = c.DiversityId };
-        Assert.True((bool)(await Post(client, "/api/RequestForCar/RequestSellCar", sell))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(client, "/api/RequestForCar/RequestSellCar", sell))["isSuccess"]);
         var orders = site.Db(db => db.UserOrders.Where(o => o.UserId == userId).OrderBy(o => o.Id).ToList());
         Assert.Equal(new[] { (OrderType.BuyRequest, 10000L), (OrderType.SellRequest, 10000L) }, orders.Select(o => (o.OrderType, o.Price)));
         Assert.All(orders, o => Assert.Contains(NextPay.Payments.Values, p => p.OrderId == o.Id.ToString() && p.Amount == 10000));
         Assert.Equal(userId, site.Db(db => db.RequestsForSellCar.Single().UserId));
 
-        var transId = TransId((string)(await Post(client, $"/api/RequestForCar/RepaymentCarOrder?orderId={orders[0].Id}"))["data"]);
+        var transId = TransId((string)(await SiteFactory.Post(client, $"/api/RequestForCar/RepaymentCarOrder?orderId={orders[0].Id}"))["data"]);
         Assert.Equal(10000, NextPay.Payments[transId].Amount);
         var url = $"/verifyPaymentBuyCar?trans_id={transId}&orderId={orders[0].Id}&amount=10000";
         Assert.False((bool)(await SiteFactory.Json(await client.GetAsync(url)))["isSuccess"]);

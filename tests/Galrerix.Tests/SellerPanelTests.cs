@@ -50,8 +50,8 @@ public class SellerPanelTests(SiteFactory site) : IClassFixture<SiteFactory>
             Assert.False(await Post(action, new { Id = mine, Count = 0 }));
             Assert.False(await Post(action, new { Id = others, Count = 7 }));
         }
-        Assert.True((bool)(await SiteFactory.Json(await client.PostAsync($"/api/Seller/SetOffer?productId={mine}&offPrice=200", null)))["isSuccess"]);
-        Assert.False((bool)(await SiteFactory.Json(await client.PostAsync($"/api/Seller/SetOffer?productId={others}&offPrice=200", null)))["isSuccess"]);
+        Assert.True((bool)(await SiteFactory.Post(client, $"/api/Seller/SetOffer?productId={mine}&offPrice=200"))["isSuccess"]);
+        Assert.False((bool)(await SiteFactory.Post(client, $"/api/Seller/SetOffer?productId={others}&offPrice=200"))["isSuccess"]);
         Assert.True(await Post("EditStatus", new { Id = mine, Status = false }));
         var edited = site.Db(db => db.Products.Find(mine));
         Assert.Equal((250L, 250L, 7, 7, 200L, false), (edited.Price, edited.CooperationPrice, edited.Count, edited.LimitOrder, edited.OffPrice, edited.IsAvailable));

@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
+using System.Net.Http.Json;
 using Newtonsoft.Json.Linq;
 using RalroVan.Persistence.Context;
 
@@ -46,6 +47,12 @@ public class SiteFactory : WebApplicationFactory<Program>
     public void Db(Action<DataBaseContext> work) => Db(db => { work(db); return 0; });
 
     public string MediaPath(string folder, string name) => Path.Combine(WebRoot, "Media", folder, name);
+
+    /// <summary>
+    /// Posts the body as JSON, or nothing where there is none, and reads the JSON reply.
+    /// </summary>
+    public static async Task<JToken> Post(HttpClient client, string url, object body = null) =>
+        await Json(body == null ? await client.PostAsync(url, null) : await client.PostAsJsonAsync(url, body));
 
     public static async Task<JToken> Json(HttpResponseMessage response)
     {
