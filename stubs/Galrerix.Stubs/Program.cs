@@ -1,4 +1,4 @@
-// Stand-in of the third-party sites (not those sites), run from the command line.
+// Stand-in of the third-party sites, the payment gateway and the SMS gateway (not those services), run from the command line.
 namespace Galrerix.Stubs;
 
 /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in of the third-party sites (not those sites): the server that maps each site of Sites/.
+// Stand-in of the third-party sites, the payment gateway and the SMS gateway (not those services): the server that maps each of them.
 namespace Galrerix.Stubs;
 
 /// <summary>
