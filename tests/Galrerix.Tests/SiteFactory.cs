@@ -17,19 +17,12 @@ public class SiteFactory : WebApplicationFactory<Program>
     public string Root { get; } = Directory.CreateTempSubdirectory("galrerix-").FullName;
     public string WebRoot => Path.Combine(Root, "wwwroot");
 
-    /// <summary>
-    /// Settings a test class puts over appsettings.json before the site starts.
-    /// </summary>
-    public Dictionary<string, string> Settings { get; } = new();
-
     protected override void ConfigureWebHost(IWebHostBuilder builder)
     {
         Directory.CreateDirectory(WebRoot);
         builder.UseSetting("ConnectionStrings:Default", "Data Source=" + Path.Combine(Root, "site.db"));
         builder.UseWebRoot(WebRoot);
         foreach (var setting in StandIn.Settings)
-            builder.UseSetting(setting.Key, setting.Value);
-        foreach (var setting in Settings)
             builder.UseSetting(setting.Key, setting.Value);
         builder.ConfigureTestServices(services =>
             services.Remove(services.Single(s => s.ImplementationType?.Name == "QuartzHostedService")));
