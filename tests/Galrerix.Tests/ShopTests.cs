@@ -1,4 +1,3 @@
-using Galrerix.Domain.Entities.Saller;
 using Galrerix.Domain.Entities.Shop;
 using Newtonsoft.Json.Linq;
 using RalroVan.Domain.Entities.Media;
@@ -25,7 +24,6 @@ public class ShopTests : IClassFixture<SiteFactory>
             _seeded = true;
             site.Db(db =>
             {
-                db.SellerAgents.Add(new SellerAgent { Id = 9, UserAppId = RalroVan.Persistence.Context.DataBaseContext.SiteUserId });
                 var car = new ProductCarCategory { Name = "پراید" };
                 db.ProductCarCategories.Add(car);
                 for (var i = 1; i <= 17; i++)

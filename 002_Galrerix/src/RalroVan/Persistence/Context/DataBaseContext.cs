@@ -101,6 +101,7 @@ namespace RalroVan.Persistence.Context
                 new AdCategory { Id = 2, Name = "کارکرده" });
             builder.Entity<SellerAgent>().HasData(
                 new SellerAgent { Id = 1, UserAppId = SiteUserId, ShopName = "Galrerix" },
+                new SellerAgent { Id = 9, UserAppId = SiteUserId, ShopName = "Packages" },
                 new SellerAgent { Id = 10, UserAppId = SiteUserId, ShopName = "RavanMotor" });
             builder.Entity<ProductCategory>().HasData(
                 new ProductCategory { Id = 1, Name = "روغن موتور", Slug = "oil" },
