@@ -18,12 +18,13 @@ public class MyAdsTests(SiteFactory site) : IClassFixture<SiteFactory>
             ["Title"] = "فروش فوری", ["AdCategoryId"] = "2", ["CityId"] = c.CityId.ToString(), ["ModelId"] = c.ModelId.ToString(),
             ["ModelDiversityId"] = c.DiversityId.ToString(), ["YearOfConstruction"] = c.YearId.ToString(), ["operation"] = "1000",
             ["Color"] = "سفید", ["Insurance"] = "دارد", ["DefType"] = "Automatic", ["Price"] = "900", ["Description"] = "تمیز",
-            ["DocStatus"] = "Free", ["Images[0].IsDefaultImage"] = "true"
+            ["DocStatus"] = "Mortgaged", ["Images[0].IsDefaultImage"] = "true"
         };
         var posted = await SiteFactory.Json(await client.PostAsync("/api/AdsManagement/PostAd", TestData.Form(fields, "Images[0].ImageName")));
         Assert.True((bool)posted["isSuccess"]);
         var ad = site.Db(db => db.Ads.Single(a => a.UserAppId == userId));
         Assert.Equal(RalroVan.Domain.Entities.Ads.BodyType.suv, ad.BodyType);
+        Assert.Equal(RalroVan.Domain.Entities.Ads.DocStatus.Mortgaged, ad.DocStatus);
         var firstImage = site.Db(db => db.AdImages.Single(i => i.AdId == ad.Id));
         Assert.True(File.Exists(site.MediaPath("Ads", firstImage.ImageName)));
 

@@ -305,6 +305,9 @@ namespace RalroVan.WebSite.Controllers.Api
                         Operation = request.operation,
                         UserAppId = Utils.GetUserId(User),
                         BodyType = (BodyType)Enum.Parse(typeof(BodyType), carType ?? "sedan") ,
+                        DocStatus = request.DocStatus,
+                        DocType = request.DocType,
+                        BodyStatus = request.BodyStatus,
 
                     };
 
