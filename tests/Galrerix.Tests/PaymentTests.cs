@@ -93,6 +93,10 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
             Assert.EndsWith("Status=True&Url=%2F", (await callback.GetAsync(url)).Headers.Location.OriginalString);
             Assert.True(site.Db(db => db.UserOrders.Find(int.Parse(payment.OrderId)).IsFinally));
         }
+        var product = site.Db(db => { var p = new Product { Name = "بوق", Count = 5, Price = 500, ProductCategoryId = 1, ProductCarCategoryId = 10 }; db.Products.Add(p); db.SaveChanges(); return p.Id; });
+        await SiteFactory.Post(client, $"/api/AdsManagement/InstantAds?id={adId}");
+        await SiteFactory.Post(client, "/api/Orders/AddToCart", new { Id = product, Count = 1 });
+        Assert.Equal(OrderType.خرید_از_فروشگاه, site.Db(db => db.UserOrders.Find(db.OrderItems.Single(i => i.ProductId == product).OrderId).OrderType));
         var ad = site.Db(db => db.Ads.Find(adId));
         Assert.True(ad.IsInstant);
         Assert.InRange(ad.InstantExpireTime.Value, DateTime.Now.AddHours(23.9), DateTime.Now.AddHours(24));
@@ -138,6 +142,7 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
     public async Task CarRequestsArePaid()
     {
         var c = site.Db(db => TestData.AddCatalogue(db, "زنجان"));
+        site.Db(db => { var units = db.Units.Find(1); (units.BuyRequest, units.SellRequest) = (3, 5); });
         var packageId = site.Db(db => { var p = new SellPackage { Name = "طلایی" }; db.Add(p); db.SaveChanges(); return p.Id; });
         var buy = new { FullName = "امیر", PhoneNumber = "09130000031", minPrice = 100, CityId = c.CityId, ModelId = c.ModelId, ModelDiversityId = c.DiversityId, Description = "نو" };
         Assert.Equal(401, (int)(await site.CreateClient().PostAsJsonAsync("/api/RequestForCar/RequestBuyCar", buy)).StatusCode);
@@ -150,6 +155,7 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(new[] { (OrderType.BuyRequest, 10000L), (OrderType.SellRequest, 10000L) }, orders.Select(o => (o.OrderType, o.Price)));
         Assert.All(orders, o => Assert.Contains(NextPay.Payments.Values, p => p.OrderId == o.Id.ToString() && p.Amount == 10000));
         Assert.Equal(userId, site.Db(db => db.RequestsForSellCar.Single().UserId));
+        Assert.Equal(8, site.Db(db => db.Users.Find(userId).Point));
 
         var transId = TransId((string)(await SiteFactory.Post(client, $"/api/RequestForCar/RepaymentCarOrder?orderId={orders[0].Id}"))["data"]);
         Assert.Equal(10000, NextPay.Payments[transId].Amount);

@@ -743,7 +743,7 @@ namespace RalroVan.WebSite.Controllers.Api
         {
             var userId = Utils.GetUserId(User);
 
-            var order = await _context.UserOrders.Include(c => c.OrderItems).FirstOrDefaultAsync(c => c.IsFinally == false && c.UserId == userId);
+            var order = await _context.UserOrders.Include(c => c.OrderItems).FirstOrDefaultAsync(c => c.IsFinally == false && c.UserId == userId && c.OrderType == OrderType.خرید_از_فروشگاه);
 
             return order;
         }

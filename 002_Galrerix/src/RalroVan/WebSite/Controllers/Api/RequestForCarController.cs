@@ -128,7 +128,7 @@ namespace RalroVan.WebSite.Controllers.Api
                     });
                 }
                 var user = await _userManager.FindByIdAsync(User.GetUserId());
-                user.Point += _context.Units.First().BuyRequest;
+                user.Point += _context.Units.First().SellRequest;
                 await _userManager.UpdateAsync(user);
                 await _context.SaveChangesAsync();
                 var price = CalculatePrice(car.Price);
