@@ -11,7 +11,7 @@ public class PageTests(SiteFactory site) : IClassFixture<SiteFactory>
     {
         var client = site.CreateClient();
         foreach (var url in new[] { "/", "/Home/Error", "/image", "/r-a-admin", "/Admincp", "/AdminCP/Discount", "/AdminCP/Discount/Create",
-                     "/AdminCP/Price", "/AdminCP/Products/Create", "/AdminCP/Products/Details/1" })
+                     "/AdminCP/Price", "/AdminCP/Products/Create" })
         {
             var response = await client.GetAsync(url);
             Assert.True(response.StatusCode == HttpStatusCode.OK, url + ": " + await response.Content.ReadAsStringAsync());
@@ -97,6 +97,7 @@ public class PageTests(SiteFactory site) : IClassFixture<SiteFactory>
         await Submit(client, $"/AdminCP/Products/Edit/{id}", $"/AdminCP/Products/Edit/{id}", fields, "Images");
         var second = site.Db(db => db.Images.Single(i => i.RelatedId == id && i.RelatedType == "Product").ImageSrc);
         Assert.Equal("روغن تازه", site.Db(db => db.Products.Find(id).Name));
+        Assert.Contains("روغن تازه", WebUtility.HtmlDecode(await client.GetStringAsync($"/AdminCP/Products/Details/{id}")));
         Assert.False(File.Exists(site.MediaPath("Product", first)));
         Assert.True(File.Exists(site.MediaPath("Product", second)));
 

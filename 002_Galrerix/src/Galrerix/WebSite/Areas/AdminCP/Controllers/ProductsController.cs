@@ -41,7 +41,11 @@ namespace Galrerix.WebSite.Areas.AdminCP.Controllers
         }
         public ActionResult Details(int id )
         {
-            return View();
+            var model=_context.Products.Include(c=>c.ProductCategory).Include(c=>c.ProductCarCategory).FirstOrDefault(c=>c.Id==id);
+            if (model == null)
+                return NotFound();
+            ViewBag.Images=_context.Images.Where(s=>s.RelatedId==id && s.RelatedType=="Product").Select(c=>c.ImageSrc).ToList();
+            return View(model);
         }
         public ActionResult Create()
         {
