@@ -7,17 +7,20 @@ public class OilBestTests(SiteFactory site) : IClassFixture<SiteFactory>
     {
         var client = site.CreateClient();
         (await client.GetAsync("/oil-best")).EnsureSuccessStatusCode();
-        var brand = site.Db(db => Assert.Single(db.CarBrands.ToList()));
-        Assert.Equal(("سوزوکی", "suzuki.jpg"), (brand.Title, brand.Image));
+        var brand = site.Db(db => db.CarBrands.Single(b => b.Title == "سوزوکی"));
+        Assert.Equal(28, site.Db(db => db.CarBrands.Count()));
+        Assert.Equal("suzuki.jpg", brand.Image);
         Assert.True(File.Exists(site.MediaPath("oil", "suzuki.jpg")));
 
         (await client.GetAsync("/get-det")).EnsureSuccessStatusCode();
+        var listed = await SiteFactory.Json(await client.GetAsync($"/api/OilGuide/GetDetail?id={brand.Id}"));
+        Assert.Equal(new[] { "سوزوکی ویتارا", "سوزوکی گرند ویتارا" }, listed.Select(d => (string)d["name"]));
         (await client.GetAsync("/get-det")).EnsureSuccessStatusCode();
         var details = site.Db(db => db.CarDetails.OrderBy(d => d.Id).ToList());
         Assert.Equal(new[] { "سوزوکی ویتارا", "سوزوکی گرند ویتارا", "سوزوکی ویتارا", "سوزوکی گرند ویتارا" }, details.Select(d => d.Name));
         Assert.All(details, d =>
         {
-            Assert.Equal(28, d.CarBrandId);
+            Assert.Equal(brand.Id, d.CarBrandId);
             Assert.Contains("روغن موتور: 5W30", d.Description);
             Assert.True(File.Exists(site.MediaPath("oil-car", d.Image)));
         });
