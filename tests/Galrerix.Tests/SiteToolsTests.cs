@@ -63,6 +63,7 @@ public class SiteToolsTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(5, quartz.JobDetails.Count);
         foreach (var trigger in quartz.Triggers.Cast<ICronTrigger>())
             Assert.Equal(config["CronJobs:" + trigger.JobKey.Name], trigger.CronExpressionString);
+        Assert.NotEqual(config["CronJobs:RemoveExpireInstantAd"], config["CronJobs:RemoveExpireLadderAd"]);
     }
 
     [Fact]
