@@ -23,7 +23,7 @@ public class AdsTests(SiteFactory site) : IClassFixture<SiteFactory>
             var ladder = TestData.Ad(c, "نردبان");
             ladder.LadderTime = DateTime.Now;
             ladder.BodyType = BodyType.sedan;
-            var pending = TestData.Ad(c, "در انتظار", status: AdStatus.Pending);
+            var pending = TestData.Ad(c, "در انتظار", price: 7, status: AdStatus.Pending);
             db.Ads.AddRange(instant, ladder, pending);
             db.SaveChanges();
             return (instant, ladder, pending);
@@ -46,6 +46,7 @@ public class AdsTests(SiteFactory site) : IClassFixture<SiteFactory>
 
         var last = await SiteFactory.Json(await _client.GetAsync("/api/Ads/GetLastAd"));
         Assert.Contains(last, a => (string)a["modelName"] == "تیپ 2 سدان" && (string)a["city"] == "کرج");
+        Assert.DoesNotContain(last, a => (long)a["price"] == 7);
 
         var counts = await SiteFactory.Json(await _client.GetAsync("/api/Ads/GetAdsByBodyTypeCount"));
         Assert.Equal(1, (int)counts["sedan"]);

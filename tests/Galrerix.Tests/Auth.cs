@@ -37,4 +37,19 @@ public static class Auth
         client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await Login(client, phoneNumber));
         return (client, id);
     }
+
+    /// <summary>
+    /// A client that carries the cookie of the admin that /set-admin creates.
+    /// </summary>
+    public static async Task<HttpClient> Admin(SiteFactory site)
+    {
+        var client = site.CreateClient();
+        await client.GetAsync("/set-admin");
+        var signIn = await client.PostAsync("/r-a-admin", new FormUrlEncodedContent(new Dictionary<string, string>
+        {
+            ["UserName"] = "adminad", ["Password"] = "<ADMIN_PASSWORD>"
+        }));
+        Assert.Equal("/Admincp", signIn.RequestMessage.RequestUri.AbsolutePath);
+        return client;
+    }
 }

@@ -30,7 +30,9 @@ public class BamaTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(new[] { "مزدا 3 مدل 2020", "مزدا 3 مدل 2020" }, reviews.Select(r => r.Title));
         Assert.Equal((category.Id, 4), (reviews[1].CarInspectionCategoryId, site.Db(db => db.CarPropertyTitles.Count())));
 
-        (await client.GetAsync("/cb")).EnsureSuccessStatusCode();
+        await client.GetAsync("/cb");
+        Assert.Equal(2, site.Db(db => db.CarInspections.Count()));
+        (await (await Auth.Admin(site)).GetAsync("/cb")).EnsureSuccessStatusCode();
         Assert.Equal(0, site.Db(db => db.CarInspectionCategories.Count() + db.CarInspections.Count() + db.CarInspectionImages.Count()
             + db.CarPropertyTitles.Count() + db.CarPropertyItems.Count()));
     }
@@ -45,6 +47,19 @@ public class BamaTests(SiteFactory site) : IClassFixture<SiteFactory>
         var item = prices[0].CarPriceItems.OrderBy(i => i.Id).First();
         Assert.Equal("پژو 206|تیپ 2|1402|۶۵۰٬۰۰۰٬۰۰۰|۲٪|price-up|بازار",
             string.Join("|", item.Name, item.Model, item.Date, item.Price, item.PricePercent, item.PriceStatus, item.PriceType));
+        Assert.Equal(3, site.Db(db => db.CarPriceItems.Count()));
+
+        // A changed page that breaks the list after its first brand leaves the stored prices as they were.
+        var page = Stubs.Bama.PriceList;
+        Stubs.Bama.PriceList = page.Replace("<h2>مزدا</h2>", "");
+        try
+        {
+            await Assert.ThrowsAnyAsync<Exception>(() => site.RunJob<BamaPriceJob>());
+        }
+        finally
+        {
+            Stubs.Bama.PriceList = page;
+        }
         Assert.Equal(3, site.Db(db => db.CarPriceItems.Count()));
     }
 }

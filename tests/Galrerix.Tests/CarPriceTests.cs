@@ -16,5 +16,6 @@ public class CarPriceTests(SiteFactory site) : IClassFixture<SiteFactory>
 
         var missing = await client.GetAsync("/api/CalculateCarPrice/ShowPrice?Brand=peugeot&Model=206&Year=1400&TypeId=tip2");
         Assert.Equal(400, (int)missing.StatusCode);
+        Assert.Equal(404, (int)(await client.GetAsync("/api/CalculateCarPrice/ShowPrice?Brand=peugeot&Model=206&Year=x&TypeId=tip2&Kilometer=1")).StatusCode);
     }
 }

@@ -78,5 +78,9 @@ public class CartTests(SiteFactory site) : IClassFixture<SiteFactory>
 
         var cart = await SiteFactory.Json(await client.GetAsync("/api/Orders/GetUserActiveCart"));
         Assert.Equal(200, (long)cart["discountAmount"]);
+
+        site.Db(db => db.Discounts.Single(d => d.Code == "PCT").IsActive = false);
+        cart = await SiteFactory.Json(await client.GetAsync("/api/Orders/GetUserActiveCart"));
+        Assert.Equal((0L, 1), ((long)cart["discountAmount"], cart["correctResults"].Count()));
     }
 }

@@ -32,6 +32,8 @@ public class CatalogueTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(c.DiversityId, (int)(await Get($"/api/ChoseCar/ModelDiversities?YearId={c.YearId}")).Single()["id"]);
         Assert.Equal(c.CarId, (int)(await Get($"/api/ChoseCar/GetCar?brandId={c.ManufacturerId}&query=سمند")).Single()["id"]);
         Assert.Equal(c.CarId, (int)(await Get("/api/ChoseCar/SearchCar?type=sedan&minPrice=1&maxPrice=9000000")).Single()["id"]);
+        site.Db(db => db.Cars.Find(c.CarId).Year = 1399);
+        Assert.Equal(c.CarId, (int)(await Get("/api/ChoseCar/SearchCar?year=1399")).Single()["id"]);
 
         var provinces = await Get("/api/ChoseAddress/GetAllProvinces");
         Assert.Contains(provinces, p => (string)p["cities"][0]["name"] == "شیراز");
@@ -142,7 +144,7 @@ public class CatalogueTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal("سوزوکی", (string)(await Get("/api/OilGuide/GetBrands")).Single()["title"]);
         Assert.Equal(3, (await Get($"/api/OilGuide/GetDetail?id={brandId}")).Count());
         Assert.Equal(404, (int)(await _client.GetAsync("/api/OilGuide/GetDetail?id=999")).StatusCode);
-        (await _client.GetAsync("/rm-dd")).EnsureSuccessStatusCode();
+        (await (await Auth.Admin(site)).GetAsync("/rm-dd")).EnsureSuccessStatusCode();
         Assert.Equal(new[] { "سوئیفت", "ویتارا" }, site.Db(db => db.CarDetails.Select(d => d.Name).OrderBy(n => n).ToList()));
 
         var cars = await Get("/api/UnUsedCar/GetUnUsedCarList");

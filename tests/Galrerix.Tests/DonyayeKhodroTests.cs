@@ -16,7 +16,9 @@ public class DonyayeKhodroTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(("new-peugeot-prices", "new-peugeot-prices.jpg", "<p>قیمت کارخانه ای محصولات پژو اعلام شد.</p>"), (news.Href, news.FeatureImage, news.Body));
         Assert.True(File.Exists(site.MediaPath("News", "new-peugeot-prices.jpg")));
 
-        (await client.GetAsync("/rm-news")).EnsureSuccessStatusCode();
+        await client.GetAsync("/rm-news");
+        Assert.Equal(1, site.Db(db => db.Newses.Count()));
+        (await (await Auth.Admin(site)).GetAsync("/rm-news")).EnsureSuccessStatusCode();
         Assert.Equal(0, site.Db(db => db.Newses.Count()));
         await site.RunJob<GetLastNewsJob>();
         await site.RunJob<GetLastNewsJob>();

@@ -16,7 +16,9 @@ public class MotoYadakTests(SiteFactory site) : IClassFixture<SiteFactory>
 
         (await client.GetAsync("/set-pr-limit")).EnsureSuccessStatusCode();
         Assert.Equal(10, site.Db(db => db.Products.Single().LimitOrder));
-        (await client.GetAsync("/rm-pr")).EnsureSuccessStatusCode();
+        await client.GetAsync("/rm-pr");
+        Assert.Equal(1, site.Db(db => db.Products.Count()));
+        (await (await Auth.Admin(site)).GetAsync("/rm-pr")).EnsureSuccessStatusCode();
         Assert.Equal(0, site.Db(db => db.Products.Count()));
     }
 }

@@ -20,13 +20,14 @@ public class MyAdsTests(SiteFactory site) : IClassFixture<SiteFactory>
             ["Color"] = "سفید", ["Insurance"] = "دارد", ["DefType"] = "Automatic", ["Price"] = "900", ["Description"] = "تمیز",
             ["DocStatus"] = "Mortgaged", ["Images[0].IsDefaultImage"] = "true"
         };
-        var posted = await SiteFactory.Json(await client.PostAsync("/api/AdsManagement/PostAd", TestData.Form(fields, "Images[0].ImageName")));
+        var posted = await SiteFactory.Json(await client.PostAsync("/api/AdsManagement/PostAd", TestData.Form(fields, "Images[0].ImageName", "Images[1].ImageName")));
         Assert.True((bool)posted["isSuccess"]);
         var ad = site.Db(db => db.Ads.Single(a => a.UserAppId == userId));
         Assert.Equal(RalroVan.Domain.Entities.Ads.BodyType.suv, ad.BodyType);
         Assert.Equal(RalroVan.Domain.Entities.Ads.DocStatus.Mortgaged, ad.DocStatus);
-        var firstImage = site.Db(db => db.AdImages.Single(i => i.AdId == ad.Id));
-        Assert.True(File.Exists(site.MediaPath("Ads", firstImage.ImageName)));
+        var postedImages = site.Db(db => db.AdImages.Where(i => i.AdId == ad.Id).OrderBy(i => i.Id).ToList());
+        var firstImage = postedImages[0];
+        Assert.True(File.Exists(site.MediaPath("Ads", postedImages[1].ImageName)));
 
         var mine = await SiteFactory.Json(await client.GetAsync("/api/AdsManagement/GetAds"));
         Assert.EndsWith("/Media/Ads/" + firstImage.ImageName, (string)mine.Single()["featureImage"]);
@@ -38,8 +39,10 @@ public class MyAdsTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(400, (int)(await other.PostAsync("/api/AdsManagement/Edit", TestData.Form(edit, "NewImages[0].ImageName"))).StatusCode);
         Assert.True((bool)(await SiteFactory.Json(await client.PostAsync("/api/AdsManagement/Edit", TestData.Form(edit, "NewImages[0].ImageName"))))["isSuccess"]);
         var images = site.Db(db => db.AdImages.Where(i => i.AdId == ad.Id).OrderBy(i => i.Id).ToList());
+        Assert.Equal(firstImage.Id, images[0].Id);
         Assert.Equal(2, images.Count);
         Assert.False(images[0].IsDefaultImage);
+        Assert.False(File.Exists(site.MediaPath("Ads", postedImages[1].ImageName)));
         Assert.Equal(800, site.Db(db => db.Ads.Find(ad.Id)).Price);
 
         Assert.False((bool)(await SiteFactory.Post(other, $"/api/AdsManagement/DeleteAdImage?id={images[0].Id}"))["isSuccess"]);

@@ -25,10 +25,14 @@ public class OilBestTests(SiteFactory site) : IClassFixture<SiteFactory>
             Assert.True(File.Exists(site.MediaPath("oil-car", d.Image)));
         });
 
-        // /rm-dd keeps one detail of each name; rm-o removes the brands.
-        (await client.GetAsync("/rm-dd")).EnsureSuccessStatusCode();
+        // The admin's /rm-dd keeps one detail of each name; the admin's rm-o removes the brands.
+        Assert.Equal(401, (int)(await client.GetAsync("/rm-dd")).StatusCode);
+        await client.GetAsync("/rm-o");
+        Assert.Equal((4, 28), site.Db(db => (db.CarDetails.Count(), db.CarBrands.Count())));
+        var admin = await Auth.Admin(site);
+        (await admin.GetAsync("/rm-dd")).EnsureSuccessStatusCode();
         Assert.Equal(new[] { "سوزوکی ویتارا", "سوزوکی گرند ویتارا" }, site.Db(db => db.CarDetails.OrderBy(d => d.Id).Select(d => d.Name).ToList()));
-        (await client.GetAsync("/rm-o")).EnsureSuccessStatusCode();
+        (await admin.GetAsync("/rm-o")).EnsureSuccessStatusCode();
         Assert.Equal(0, site.Db(db => db.CarBrands.Count()));
     }
 }

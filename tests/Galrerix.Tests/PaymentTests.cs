@@ -22,12 +22,10 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
         return gatewayUrl.Split('/').Last();
     }
 
-    private async Task<HttpClient> WithToken(HttpClient client)
-    {
-        var callback = site.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
-        callback.DefaultRequestHeaders.Authorization = client.DefaultRequestHeaders.Authorization;
-        return callback;
-    }
+    /// <summary>
+    /// The gateway's callback reaches the site without the user's token.
+    /// </summary>
+    private HttpClient Gateway() => site.CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
 
     [Fact]
     public async Task SellerSignsUpAndSetsAPasswordBySms()
@@ -80,7 +78,7 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(15000, NextPay.Payments[TransId((string)retrieve["data"]["getWayUrl"])].Amount);
         Assert.Equal(15000, site.Db(db => db.UserOrders.Single(o => o.OrderType == OrderType.Ad && o.RelatedId == adId).Price));
 
-        var callback = await WithToken(client);
+        var callback = Gateway();
         foreach (var (action, verify, price) in new[] { ("InstantAds", "verifyInstant", 20000L), ("LadderAds", "verifyledder", 30000L) })
         {
             var transId = TransId((string)(await SiteFactory.Post(client, $"/api/AdsManagement/{action}?id={adId}"))["url"]);
@@ -127,7 +125,7 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
             Assert.Equal(price, NextPay.Payments[transId].Amount);
             Assert.Equal(price, site.Db(db => db.UserOrders.Find(orderId).FinalPrice));
 
-            var callback = await WithToken(client);
+            var callback = Gateway();
             var url = $"/verifyProductOrder?trans_id={transId}&order_id={orderId}&np_status=OK&amount={price}";
             Assert.EndsWith("Status=False&Url=%2F", (await callback.GetAsync(url)).Headers.Location.OriginalString);
             Assert.False(site.Db(db => db.UserOrders.Find(orderId).IsFinally));

@@ -71,6 +71,12 @@ public class SellerPanelTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(2, createdImages.Count);
         Assert.True(File.Exists(site.MediaPath("Product", createdImages[0].ImageSrc)));
 
+        var stock = site.Db(db =>
+        {
+            var p = db.Products.Find(created);
+            (p.Count, p.OffPrice, p.LimitOrder, p.IsAvailable) = (4, 200, 6, false);
+            return (p.Count, p.OffPrice, p.LimitOrder, p.IsAvailable, p.CreateDate);
+        });
         var edit = new Dictionary<string, string>(fields) { ["Id"] = created.ToString(), ["Name"] = "فیلتر هوای نو", ["Images[0].Id"] = createdImages[0].Id.ToString(),
             ["NewImages[0].Order"] = "1" };
         Assert.False((bool)(await SiteFactory.Json(await client.PostAsync("/api/Seller/EditProduct", TestData.Form(new(edit) { ["Id"] = others.ToString() }))))["isSuccess"]);
@@ -79,7 +85,8 @@ public class SellerPanelTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(2, images.Count);
         Assert.Contains(createdImages[0].ImageSrc, images);
         Assert.False(File.Exists(site.MediaPath("Product", createdImages[1].ImageSrc)));
-        Assert.Equal("فیلتر هوای نو", site.Db(db => db.Products.Find(created).Name));
+        var product = site.Db(db => db.Products.Find(created));
+        Assert.Equal(("فیلتر هوای نو", stock), (product.Name, (product.Count, product.OffPrice, product.LimitOrder, product.IsAvailable, product.CreateDate)));
 
         Assert.False(await Post("RemoveProduct", new { Id = others }));
         Assert.True(await Post("RemoveProduct", new { Id = created }));

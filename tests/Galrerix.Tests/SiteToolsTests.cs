@@ -69,7 +69,9 @@ public class SiteToolsTests(SiteFactory site) : IClassFixture<SiteFactory>
     [Fact]
     public async Task AddRoleMakesTheSiteUserASeller()
     {
-        (await site.CreateClient().GetAsync("/add-role")).EnsureSuccessStatusCode();
+        await site.CreateClient().GetAsync("/add-role");
+        Assert.False(site.Db(db => db.UserRoles.Any(r => r.UserId == DataBaseContext.SiteUserId)));
+        (await (await Auth.Admin(site)).GetAsync("/add-role")).EnsureSuccessStatusCode();
         Assert.True(site.Db(db => db.UserRoles.Any(r => r.UserId == DataBaseContext.SiteUserId && r.RoleId == "2")));
     }
 
@@ -96,7 +98,9 @@ public class SiteToolsTests(SiteFactory site) : IClassFixture<SiteFactory>
             divar.Images = new() { new AdImage { ImageName = name } };
             db.Ads.AddRange(divar, TestData.Ad(c, "عادی"));
         });
-        Assert.Equal("data removed 1", await site.CreateClient().GetStringAsync("/rm-ads-divar"));
+        await site.CreateClient().GetAsync("/rm-ads-divar");
+        Assert.Equal(2, site.Db(db => db.Ads.Count()));
+        Assert.Equal("data removed 1", await (await Auth.Admin(site)).GetStringAsync("/rm-ads-divar"));
         Assert.False(File.Exists(saved));
         Assert.Equal(new[] { "عادی" }, site.Db(db => db.Ads.Select(a => a.Title).ToList()));
     }

@@ -48,7 +48,10 @@ public static class Bama
           </div>
         """;
 
-    private static readonly string PriceList = $"""
+    /// <summary>
+    /// The price list page; a test that runs this stand-in in its own process may swap it for a changed one.
+    /// </summary>
+    public static string PriceList = $"""
         <html><body>
         <div class="price-page-listing">
         {PriceBrand("پژو", "icon-peugeot",
@@ -94,7 +97,7 @@ public static class Bama
         </body></html>
         """;
 
-    // The scores sit at ChildNodes 1, 2, 4, 6 and 8 of their row, with no whitespace between.
+    // The scores sit at ChildNodes 1, 3, 5, 7 and 9 of their row, between whitespace text nodes.
     private static string Score(string value) => $"""<div><div><div><span val="{value}"></span></div></div></div>""";
 
     private static string Review(string b) => $"""
@@ -105,7 +108,13 @@ public static class Bama
           <div>
             <div>
               <div>
-                <div><b>امتیاز</b>{Score("8")}{Score("7")}<i></i>{Score("9")}<i></i>{Score("6")}<i></i>{Score("5")}</div>
+                <div>
+                  {Score("8")}
+                  {Score("7")}
+                  {Score("9")}
+                  {Score("6")}
+                  {Score("5")}
+                </div>
               </div>
             </div>
           </div>

@@ -6,6 +6,8 @@ using Galrerix.Domain.Entities.Saller;
 using Galrerix.Domain.Entities.Shop;
 using Galrerix.Domain.Entities.UnUsedCars;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.ChangeTracking;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using RalroVan.Domain.Entities.Ads;
 using RalroVan.Domain.Entities.CarFilter;
 using RalroVan.Domain.Entities.CarPrice;
@@ -50,6 +52,9 @@ namespace RalroVan.Application.Interfaces.Context
         DbSet<UnUsedCar> UnusedCars { get; set; }
         DbSet<Problem> Problems { get; set; }
         DbSet<ExhibitionRequest> ExhibitionRequests { get; set; }
+
+        ChangeTracker ChangeTracker { get; }
+        DatabaseFacade Database { get; }
 
         int SaveChanges();
         Task<int> SaveChangesAsync(CancellationToken cancellationToken = default);

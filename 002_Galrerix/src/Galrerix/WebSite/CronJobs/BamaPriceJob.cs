@@ -33,6 +33,7 @@ namespace Galrerix.WebSite.CronJobs
                .Where((item, index) => index % 2 != 0);
 
             Console.WriteLine("remove old price ...");
+            using var transaction = await _context.Database.BeginTransactionAsync();
             var models=_context.CarPriceItems.ToList();
 
             _context.CarPriceItems.RemoveRange(models);
@@ -86,6 +87,7 @@ namespace Galrerix.WebSite.CronJobs
                 }
                 await _context.SaveChangesAsync(default);
             }
+            await transaction.CommitAsync();
             Console.WriteLine("save changes ...");
         }
     }

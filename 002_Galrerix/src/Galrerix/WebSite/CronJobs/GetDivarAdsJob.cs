@@ -186,6 +186,7 @@ namespace Galrerix.WebSite.CronJobs
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
+                    _context.ChangeTracker.Clear();
                 }
 
             }

@@ -4,6 +4,7 @@ using RalroVan.Common.Services.SaveFile;
 using RalroVan.Domain.Entities.Ads;
 using RalroVan.Domain.Entities.User;
 using RalroVan.WebSite.Models;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
@@ -31,7 +32,7 @@ namespace RalroVan.WebSite.Controllers
 
 
         [HttpGet("/set-admin")]
-        public async Task<IActionResult> Privacy()
+        public async Task<IActionResult> Privacy([FromServices] IConfiguration configuration)
         {
             string roleId = "0a0b379d-0e7a-442e-a90a-ba103f85958855";
             string userId = "c8a7e064-1c93-478d-9450-bd1858c2e40c";
@@ -45,12 +46,14 @@ namespace RalroVan.WebSite.Controllers
                 EmailConfirmed = true,
                 UserName = "adminad",
                 NormalizedUserName = "adminad",
-                PasswordHash = passwordHasher.HashPassword(null, "<ADMIN_PASSWORD>"),
+                PasswordHash = passwordHasher.HashPassword(null, configuration["Admin:Password"]),
                 SecurityStamp = String.Empty
             };
 
             var crat = await  _userManager.CreateAsync(user);
             Console.WriteLine(crat);
+            if (!crat.Succeeded)
+                return BadRequest(crat.ToString());
             var roul = await _userManager.AddToRoleAsync(user, "admin");
             Console.WriteLine(roul);
             return Content("ook");
@@ -105,6 +108,7 @@ namespace RalroVan.WebSite.Controllers
 
 
         [HttpGet("/add-role")]
+        [Authorize(Roles = "admin")]
         public async Task<IActionResult> Test([FromServices] UserManager<UserApp> _manager)
         {
             var user = await _manager.FindByIdAsync("0a0b379d-0e7a-442e-a90a-ba103f8595885");
@@ -119,6 +123,7 @@ namespace RalroVan.WebSite.Controllers
         }
 
         [HttpGet("/rm-ads-divar")]
+        [Authorize(Roles = "admin")]
         public IActionResult Prices([FromServices] IDataBaseContext _context, [FromServices] ISaveFileService _saveFile)
         {
             var imagesWithDivarAd = _context.AdImages.Include(c => c.Ad).Where(c => c.Ad.AdType == AdType.Divar)

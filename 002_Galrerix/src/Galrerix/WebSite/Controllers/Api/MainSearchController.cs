@@ -25,7 +25,6 @@ namespace Galrerix.WebSite.Controllers.Api
         /// = 3600 seconds (one hour).
         /// </summary>
         [HttpGet()]
-        [HttpGet()]
         [ResponseCache(Duration = 60 * 60)]
         public async Task<IActionResult> GetSearchData()
         {

@@ -10,7 +10,6 @@ namespace Galrerix.WebSite.Controllers.Api;
 
 [Route("api/[controller]/[action]")]
 [ApiExplorerSettings(IgnoreApi = false)]
-[AllowAnonymous]
 [ApiController]
 public class OilGuideController : Controller
 {
@@ -21,12 +20,14 @@ public class OilGuideController : Controller
     }
 
     [HttpGet]
+    [AllowAnonymous]
     public async Task<IActionResult> GetBrands()
     {
         var brands = await _context.CarBrands.ToListAsync();
         return Ok(brands);
     }
     [HttpGet]
+    [AllowAnonymous]
     public async Task<IActionResult> GetDetail(int id)
     {
         if (!_context.CarBrands.Any(c => c.Id == id)) return NotFound(new ResultDto()
@@ -40,6 +41,7 @@ public class OilGuideController : Controller
     }
 
     [HttpGet("/rm-dd")]
+    [Authorize(Roles = "admin")]
     public IActionResult Remove()
     {
         var model = _context.CarDetails.ToList();

@@ -582,21 +582,14 @@ public class SellerController : ControllerBase
                 });
             }
 
-            var product = new RalroVan.Domain.Entities.Shop.Product()
-            {
-                Id = model.Id,
-                Name = model.Name,
-                CreateDate = DateTime.Now,
-                Description = model.Description,
-                ShortDescription = model.Description,
-                IsAvailable = true,
-                Price = model.Price,
-                ProductCarCategoryId = model.ProductCarCategoryId,
-                ProductCategoryId = model.ProductCategoryId,
-                SellerAgentId = sellerAgent.Id,
-       
-                CooperationPrice = model.CooperationPrice
-            };
+            var product = await _context.Products.FirstAsync(c => c.Id == model.Id);
+            product.Name = model.Name;
+            product.Description = model.Description;
+            product.ShortDescription = model.Description;
+            product.Price = model.Price;
+            product.ProductCarCategoryId = model.ProductCarCategoryId;
+            product.ProductCategoryId = model.ProductCategoryId;
+            product.CooperationPrice = model.CooperationPrice;
             _context.Products.Update(product);
             await _context.SaveChangesAsync();
 

@@ -3,6 +3,7 @@ using RalroVan.Application.Interfaces.Context;
 using RalroVan.Common;
 using RalroVan.Common.Services.SaveFile;
 using Galrerix.Domain.Entities.CarInspections;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 
 namespace Galrerix.WebSite.Controllers.WebScrap;
@@ -78,6 +79,7 @@ public class CarInspectionController : Controller
     }
 
     [HttpGet("/cb")]
+    [Authorize(Roles = "admin")]
     public IActionResult ClearBamaData()
     {
         _context.CarInspectionCategories.RemoveRange(_context.CarInspectionCategories.ToList());
@@ -116,13 +118,13 @@ public class CarInspectionController : Controller
                 .ChildNodes[1];
             carInspection.DrivingAndTechnicalPerformance = item.ChildNodes[1].FirstChild.FirstChild.FirstChild
                 .GetAttributeValue("val", "");
-            carInspection.AppearanceDesign = item.ChildNodes[2].FirstChild.FirstChild.FirstChild
+            carInspection.AppearanceDesign = item.ChildNodes[3].FirstChild.FirstChild.FirstChild
                 .GetAttributeValue("val", "");
-            carInspection.CabinAndFacilities = item.ChildNodes[4].FirstChild.FirstChild.FirstChild
+            carInspection.CabinAndFacilities = item.ChildNodes[5].FirstChild.FirstChild.FirstChild
                 .GetAttributeValue("val", "");
-            carInspection.ValueVsPrice = item.ChildNodes[6].FirstChild.FirstChild.FirstChild
+            carInspection.ValueVsPrice = item.ChildNodes[7].FirstChild.FirstChild.FirstChild
                 .GetAttributeValue("val", "");
-            carInspection.Quality = item.ChildNodes[8].FirstChild.FirstChild.FirstChild
+            carInspection.Quality = item.ChildNodes[9].FirstChild.FirstChild.FirstChild
                 .GetAttributeValue("val", "");
 
 

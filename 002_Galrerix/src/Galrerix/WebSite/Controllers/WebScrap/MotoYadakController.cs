@@ -3,6 +3,7 @@ using RalroVan.Common;
 using RalroVan.Common.Services.SaveFile;
 using RalroVan.Domain.Entities.Media;
 using RalroVan.Domain.Entities.Shop;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using HtmlAgilityPack;
 
@@ -94,6 +95,7 @@ public class MotoYadakController : Controller
     
 
     [HttpGet("rm-pr")]
+    [Authorize(Roles = "admin")]
     public IActionResult rmProduct()
     {
         

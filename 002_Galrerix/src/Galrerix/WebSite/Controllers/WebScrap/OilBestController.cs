@@ -1,6 +1,7 @@
 using HtmlAgilityPack;
 using RalroVan.Application.Interfaces.Context;
 using Galrerix.Domain.Entities.OilLearn;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 
@@ -18,6 +19,7 @@ public class OilBestController : Controller
     }
 
     [HttpGet("rm-o")]
+    [Authorize(Roles = "admin")]
     public IActionResult remove()
     {
         _context.CarBrands.RemoveRange(_context.CarBrands.ToList());
@@ -108,6 +110,7 @@ public class OilBestController : Controller
     }
 
     [HttpGet("/rm-news")]
+    [Authorize(Roles = "admin")]
     public async Task<IActionResult> RemoveNews()
     {
         var news = _context.Newses.ToList();

@@ -280,7 +280,7 @@ namespace RalroVan.WebSite.Controllers.Api
 		[HttpGet]
 		public async Task<ActionResult> GetLastAd()
         {
-            var ads = await _context.Ads.OrderByDescending(c => c.CreatedDate).Include(c => c.Images.Where(al => al.IsDefaultImage)).Take(4).Select(c => new AdApiViewModel
+            var ads = await _context.Ads.Where(c => (int)c.AdStatus == 1).OrderByDescending(c => c.CreatedDate).Include(c => c.Images.Where(al => al.IsDefaultImage)).Take(4).Select(c => new AdApiViewModel
             {
                 AdType = c.AdType,	
                 Price = c.Price,

@@ -133,7 +133,7 @@ namespace RalroVan.WebSite.Controllers.Api
 
 
                         }
-                        
+                        RemoveAdImages(ad.Id, request.Images);
                     }
                     else
                     {

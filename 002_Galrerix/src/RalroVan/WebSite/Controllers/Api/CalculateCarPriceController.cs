@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using RalroVan.Application.Interfaces.Context;
 using RalroVan.Common;
+using RalroVan.Common.Dto;
 using RalroVan.Domain.ViewModels.CalculatePrice;
 using HtmlAgilityPack;
 using Microsoft.AspNetCore.Authorization;
@@ -53,11 +54,13 @@ public class CalculateCarPriceController : ControllerBase
             timer.Stop();
             Console.WriteLine("///////////////////////////////////////////////////////////////////////////////////////");
             Console.WriteLine("client download html as string done. " + timer.Elapsed.TotalSeconds + "s");
-            // These selectors depend on the remote page's generated class names, and a missing
-            // node makes SelectSingleNode return null and this line throw.
+            // These selectors depend on the remote page's generated class names. A page without the
+            // current price, such as the error page of an unknown car, answers not found.
             var currentPrice =
                 htmlDocument.DocumentNode.SelectSingleNode("//span[@class='carprice-info_car-info__price-number__LW3Uc']")
-                    .InnerText;
+                    ?.InnerText;
+            if (currentPrice == null)
+                return NotFound(new ResultDto { IsSuccess = false, Message = Constant.NotFoundResult });
 
             // The first price-number element is read as the maximum and the last as the minimum,
             // so with a single match both hold the same text.

@@ -129,6 +129,11 @@ public class ChoseCarController : Controller
             carsQuery = carsQuery.Where(c => c.Price >= minPrice && c.Price <= maxPrice);
         }
 
+        if (year != 0)
+        {
+            carsQuery = carsQuery.Where(c => c.Year == year);
+        }
+
 
         // This filter compares CarTypeName with the type text, and the value of defType only
         // decides whether the filter applies.

@@ -69,12 +69,12 @@ namespace RalroVan.WebSite.Controllers.Api
 
                 var totalOrderPrice = CalculatOrdersPrice(activeOrder.Id); // دریافت مبلغ کل سفارش
 
-                if (discount.DiscountPriceType == DiscountPriceType.نقدی) // اگر قیمت تخفیف دریافتی   نقدی بود
+                if (discount.IsActive && discount.DiscountPriceType == DiscountPriceType.نقدی) // اگر قیمت تخفیف دریافتی   نقدی بود
                 {
                     discountAmount = discount.Price; // مبلغ تخفیف دریافتی را دریافت می کنیم
                 }
 
-                if (discount.DiscountPriceType == DiscountPriceType.درصدی) // اگر قیمت تخفیف دریافتی   درصدی بود
+                if (discount.IsActive && discount.DiscountPriceType == DiscountPriceType.درصدی) // اگر قیمت تخفیف دریافتی   درصدی بود
                 {
                     discountAmount = totalOrderPrice / 100 * discount.Price; // مبلغ تخفیف دریافتی را دریافت می کنیم
                 }
@@ -683,7 +683,7 @@ namespace RalroVan.WebSite.Controllers.Api
         private async Task CloseOrder(int orderId)
         {
 
-            var order = _context.UserOrders.FirstOrDefault(c => c.Id == orderId && c.UserId == Utils.GetUserId(User) && c.OrderType == OrderType.خرید_از_فروشگاه);
+            var order = _context.UserOrders.FirstOrDefault(c => c.Id == orderId && c.OrderType == OrderType.خرید_از_فروشگاه);
 
             if (order != null)
             {

@@ -164,15 +164,15 @@ namespace Galrerix.WebSite.Areas.AdminCP.Controllers
                 if (product == null)
                     return NotFound();
                 var images=_context.Images.Where(c=>c.RelatedId==product.Id && c.RelatedType=="Product").ToList();
-                _saveFile.DeleteFIle(images.Select(c=>c.ImageSrc).ToList(),"Product");
                 _context.Images.RemoveRange(images);
                 _context.Products.Remove(product);
                 _context.SaveChanges();
+                _saveFile.DeleteFIle(images.Select(c=>c.ImageSrc).ToList(),"Product");
                 return RedirectToAction(nameof(Index));
             }
             catch
             {
-                return RedirectToAction(nameof(Index));
+                throw;
             }
         }
     }
