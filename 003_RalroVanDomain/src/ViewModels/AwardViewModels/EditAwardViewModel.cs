@@ -16,7 +16,6 @@ namespace RalroVan.Domain.ViewModels.AwardViewModels
         public string Name { get; set; }
 
         [DisplayName("تصویر")]
-        [Required(ErrorMessage = ErrorMessages.Required)]
         public IFormFile? ImageName { get; set; }
 
         [DisplayName("توضیحات")]
