@@ -23,6 +23,7 @@ public class AdsTests(SiteFactory site) : IClassFixture<SiteFactory>
             var ladder = TestData.Ad(c, "نردبان");
             ladder.LadderTime = DateTime.Now;
             ladder.BodyType = BodyType.sedan;
+            ladder.IsInstant = true;
             var pending = TestData.Ad(c, "در انتظار", price: 7, status: AdStatus.Pending);
             db.Ads.AddRange(instant, ladder, pending);
             db.SaveChanges();
@@ -34,10 +35,15 @@ public class AdsTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.EndsWith("/Media/Ads/a.jpg", (string)ads["data"][0]["image"]);
         Assert.Equal("آزاد", (string)ads["data"][0]["docType"]);
 
-        Assert.Equal(instant.Id, (int)(await SiteFactory.Json(await _client.GetAsync("/api/Ads/GetInstantAds"))).Single()["id"]);
+        Assert.EndsWith("/Media/Ads/default.png", (string)(await SiteFactory.Json(await _client.GetAsync("/api/Ads/GetAds?query=نردبان")))["data"][0]["image"]);
+
+        var instants = await SiteFactory.Json(await _client.GetAsync("/api/Ads/GetInstantAds"));
+        Assert.Equal(new[] { instant.Id, ladder.Id }, instants.Select(a => (int)a["id"]).Order());
+        Assert.EndsWith("/Media/Ads/default.png", (string)instants.Single(a => (int)a["id"] == ladder.Id)["image"]);
         Assert.Equal(ladder.Id, (int)(await SiteFactory.Json(await _client.GetAsync("/api/Ads/GetLadderAds"))).Single()["id"]);
         var similar = await SiteFactory.Json(await _client.GetAsync($"/api/Ads/GetSimilarAds?modelId={instant.ModelId}&currentId={instant.Id}"));
         Assert.Equal(ladder.Id, (int)similar.Single()["id"]);
+        Assert.EndsWith("/Media/Ads/default.png", (string)similar.Single()["image"]);
 
         var ad = await SiteFactory.Json(await _client.GetAsync($"/api/Ads/GetAd?id={pending.Id}"));
         Assert.Equal("ساینا", (string)ad["model"]["name"]);

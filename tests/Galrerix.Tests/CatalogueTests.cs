@@ -120,10 +120,11 @@ public class CatalogueTests(SiteFactory site) : IClassFixture<SiteFactory>
     [Fact]
     public async Task SearchDataOilGuideAndNewCars()
     {
+        var price = new CarPrice { Title = "قیمت پژو", CarPriceItems = new() { new CarPriceItem { Name = "پژو 405" }, new CarPriceItem { Name = "پژو پارس" } } };
         var (brandId, carId) = site.Db(db =>
         {
             db.Products.Add(new Product { Name = "روغن", ProductCategoryId = 1, ProductCarCategoryId = 10 });
-            db.CarPrices.Add(new CarPrice { Title = "قیمت پژو", CarPriceItems = new() { new CarPriceItem { Name = "پژو 405" } } });
+            db.CarPrices.Add(price);
             var brand = new CarBrand { Title = "سوزوکی" };
             db.CarBrands.Add(brand);
             db.SaveChanges();
@@ -139,7 +140,8 @@ public class CatalogueTests(SiteFactory site) : IClassFixture<SiteFactory>
         });
 
         var search = await Get("/api/MainSearch/GetSearchData");
-        Assert.Equal(new[] { "روغن", "قیمت پژو", "پژو 405", "خودرو صفر" }, search.Select(s => (string)s["name"]));
+        Assert.Equal(new[] { "روغن", "قیمت پژو", "پژو 405", "پژو پارس", "خودرو صفر" }, search.Select(s => (string)s["name"]));
+        Assert.All(search.Skip(1).Take(3), s => Assert.Equal(price.Id, (int)s["id"]));
 
         Assert.Equal("سوزوکی", (string)(await Get("/api/OilGuide/GetBrands")).Single()["title"]);
         Assert.Equal(3, (await Get($"/api/OilGuide/GetDetail?id={brandId}")).Count());

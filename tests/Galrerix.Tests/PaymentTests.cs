@@ -155,13 +155,17 @@ public class PaymentTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.Equal(userId, site.Db(db => db.RequestsForSellCar.Single().UserId));
         Assert.Equal(8, site.Db(db => db.Users.Find(userId).Point));
 
-        var transId = TransId((string)(await SiteFactory.Post(client, $"/api/RequestForCar/RepaymentCarOrder?orderId={orders[0].Id}"))["data"]);
-        Assert.Equal(10000, NextPay.Payments[transId].Amount);
-        var url = $"/verifyPaymentBuyCar?trans_id={transId}&orderId={orders[0].Id}&amount=10000";
-        Assert.False((bool)(await SiteFactory.Json(await client.GetAsync(url)))["isSuccess"]);
-        Assert.False(site.Db(db => db.UserOrders.Find(orders[0].Id).IsFinally));
-        NextPay.MarkPaid(transId);
-        Assert.True((bool)(await SiteFactory.Json(await client.GetAsync(url)))["isSuccess"]);
-        Assert.Equal((true, transId), site.Db(db => { var o = db.UserOrders.Find(orders[0].Id); return (o.IsFinally, o.TransId); }));
+        var callback = Gateway();
+        foreach (var order in orders)
+        {
+            var transId = TransId((string)(await SiteFactory.Post(client, $"/api/RequestForCar/RepaymentCarOrder?orderId={order.Id}"))["data"]);
+            Assert.Equal(10000, NextPay.Payments[transId].Amount);
+            var url = $"/verifyPaymentBuyCar?trans_id={transId}&order_id={order.Id}&np_status=OK&amount=10000";
+            Assert.False((bool)(await SiteFactory.Json(await callback.GetAsync(url)))["isSuccess"]);
+            Assert.False(site.Db(db => db.UserOrders.Find(order.Id).IsFinally));
+            NextPay.MarkPaid(transId);
+            Assert.True((bool)(await SiteFactory.Json(await callback.GetAsync(url)))["isSuccess"]);
+            Assert.Equal((true, transId), site.Db(db => { var o = db.UserOrders.Find(order.Id); return (o.IsFinally, o.TransId); }));
+        }
     }
 }

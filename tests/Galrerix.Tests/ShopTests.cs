@@ -51,6 +51,7 @@ public class ShopTests : IClassFixture<SiteFactory>
         var bySlug = await Get("/api/Product/GetProducts?categorySlug=cabin-filter");
         Assert.Equal("فیلتر 17", (string)bySlug.Single()["name"]);
         Assert.Equal("فیلتر 17.jpg", (string)bySlug[0]["images"][0]["imageSrc"]);
+        Assert.Equal(new DateTime(2024, 1, 17), (DateTime)bySlug[0]["createDate"]);
         Assert.Equal(9, (await Get("/api/Product/GetProducts?query=فیلتر 1")).Count());
 
         var off = await Get("/api/Product/GetOffProduct?sortType=MostExpensive");

@@ -47,11 +47,11 @@ namespace Galrerix.WebSite.Controllers.Api
             }).ToListAsync();
             data.AddRange(carPrices);
 
-            // Price items share the CarPrice type with price titles, so the Id alone does not tell
-            // which table an entry came from.
+            // Price items share the CarPrice type with price titles, so they carry the Id of the
+            // price title that lists them.
             var carPriceItems = await _context.CarPriceItems.Select(c => new SearchItemViewModel
             {
-                Id = c.Id,
+                Id = c.CarPriceId,
                 Name = c.Name,
                 SearchType = SearchType.CarPrice,
             }).ToListAsync();

@@ -129,6 +129,14 @@ public class SellerController : ControllerBase
                     await _context.SaveChangesAsync();
 
                 }
+                else
+                {
+                    return Ok(new ResultDto()
+                    {
+                        IsSuccess = false,
+                        Message = "کاربر گرامی خطایی رخ داد"
+                    });
+                }
                 await _smsService.SendInfoSellerAgent(request.PhoneNumber,
                     request.Name + " " + request.Family);
                 return Ok(new ResultDto()
@@ -499,8 +507,8 @@ public class SellerController : ControllerBase
             _context.Products.Remove(product);
             var imagesList = _context.Images.Where(c => c.RelatedId == product.Id && c.RelatedType == "Product").ToList();
             _context.Images.RemoveRange(imagesList);
-            _saveFileService.DeleteFIle(imagesList.Select(c => c.ImageSrc).ToList(), "Product");
             await _context.SaveChangesAsync();
+            _saveFileService.DeleteFIle(imagesList.Select(c => c.ImageSrc).ToList(), "Product");
             return Ok(new ResultDto()
             {
                 Message = "محصول با موفقیت حذف شد",

@@ -59,6 +59,7 @@ public class CarInspectionController : Controller
 
                     _context.CarInspectionCategories.Add(_category);
                     await _context.SaveChangesAsync(CancellationToken.None);
+                    brands.Add(_category);
                     var cars = node.ChildNodes[7].ChildNodes[1].ChildNodes[1].ChildNodes
                         .Where((item, index) => index % 2 != 0).ToList();
                     foreach (var car in cars)

@@ -121,6 +121,7 @@ public class DivarWebScrapController : Controller
             catch (Exception e)
             {
                 Console.WriteLine(e);
+                _context.ChangeTracker.Clear();
             }
         }
 

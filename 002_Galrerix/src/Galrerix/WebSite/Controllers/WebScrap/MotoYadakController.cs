@@ -47,9 +47,8 @@ public class MotoYadakController : Controller
                 product.IsAvailable = true;
                 product.CreateDate = DateTime.Now;
                 var check = RalroVan.Common.Utils.ToEnglishNumber(html.SelectSingleNode("//p[@class='price']").FirstChild.FirstChild.FirstChild.InnerText.Replace("&nbsp;تومان","").Replace(",",""));
-                if(check != "در انبار موجود نمی‌باشد")
+                if(check != "در انبار موجود نمی‌باشد" && long.TryParse(check, out var price))
                 {
-                var price = long.Parse(check);
                     
                 var badge = html.SelectSingleNode("//div[@class='th-status-badge__text']");
                        if(badge == null || !badge.InnerText.Contains("در انبار موجود نمی‌باشد"))

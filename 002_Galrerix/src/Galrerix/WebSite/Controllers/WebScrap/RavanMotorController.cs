@@ -92,7 +92,7 @@ public class RavanMotorController : Controller
                 catch (System.Exception)
                 {
         
-                    break;
+                    continue;
                 }
 
             }

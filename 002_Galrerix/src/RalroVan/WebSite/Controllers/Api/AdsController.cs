@@ -47,7 +47,7 @@ namespace RalroVan.WebSite.Controllers.Api
 					Id = c.Id,
 					Operation = c.Operation,
 					Title = c.Title,
-					Image = $"{Request.Scheme}://{Request.Host}/Media/Ads/" + c.Images.FirstOrDefault(al=>al.IsDefaultImage).ImageName ?? "defualt.png",
+					Image = $"{Request.Scheme}://{Request.Host}/Media/Ads/" + (c.Images.FirstOrDefault(al=>al.IsDefaultImage).ImageName ?? "default.png"),
 					DefType = c.DefType.ToString(),
 					CategoryName = c.AdCategory.Name,
 					IsInstant = c.IsInstant
@@ -209,7 +209,7 @@ namespace RalroVan.WebSite.Controllers.Api
 				Id = c.Id,
 				Operation = c.Operation,
 				Title = c.Title,
-				Image = $"{Request.Scheme}://{Request.Host}/Media/Ads/" + c.Images.FirstOrDefault(al => al.IsDefaultImage)?.ImageName ?? "defualt.png",
+				Image = $"{Request.Scheme}://{Request.Host}/Media/Ads/" + (c.Images.FirstOrDefault(al => al.IsDefaultImage)?.ImageName ?? "default.png"),
 				DefType = c.DefType.ToString(),
 				CategoryName = c.AdCategory.Name,
 				IsInstant = c.IsInstant
@@ -238,7 +238,7 @@ namespace RalroVan.WebSite.Controllers.Api
 						Id = c.Id,
 						Operation = c.Operation,
 						Title = c.Title,
-						Image = $"{Request.Scheme}://{Request.Host}/Media/Ads/" + c.Images.FirstOrDefault(al => al.IsDefaultImage).ImageName ?? "defualt.png",
+						Image = $"{Request.Scheme}://{Request.Host}/Media/Ads/" + (c.Images.FirstOrDefault(al => al.IsDefaultImage).ImageName ?? "default.png"),
 						DefType = c.DefType.ToString(),
 						CategoryName = c.AdCategory.Name,
 						IsInstant = c.IsInstant

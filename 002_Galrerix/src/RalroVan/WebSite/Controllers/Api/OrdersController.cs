@@ -289,6 +289,8 @@ namespace RalroVan.WebSite.Controllers.Api
         public async Task<IActionResult> UpdateCartAsync(UpdateCartRequest request)
         {
             var activeOrder = await GetActiveOrder();
+            if (activeOrder == null)
+                return NotFound(new ResultDto { Message = Constant.NotFoundResult, IsSuccess = false });
 
             var orderItem = await _context.OrderItems.FirstOrDefaultAsync(c => c.ProductId == request.Id && c.OrderId == activeOrder.Id);
 
@@ -360,6 +362,8 @@ namespace RalroVan.WebSite.Controllers.Api
         public async Task<IActionResult> DeleteOrderItem([FromQuery] int cartId)
         {
             var activeOrder = await GetActiveOrder();
+            if (activeOrder == null)
+                return NotFound(new ResultDto { Message = Constant.NotFoundResult, IsSuccess = false });
 
             var orderItem = await _context.OrderItems.FirstOrDefaultAsync(c => c.ProductId == cartId && c.OrderId == activeOrder.Id);
 

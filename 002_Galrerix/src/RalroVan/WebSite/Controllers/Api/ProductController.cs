@@ -43,7 +43,7 @@ public class ProductController : ControllerBase
         {
             Name = c.Name,
             Count = c.Count,
-            CreateDate = DateTime.Now,
+            CreateDate = c.CreateDate,
             Description = c.Description,
             Images = _context.Images.Where(s=>s.RelatedId == c.Id && s.RelatedType == "Product").ToList(),
             Id = c.Id,
@@ -132,10 +132,10 @@ public class ProductController : ControllerBase
     [HttpGet]
     public async Task<IActionResult> GetLastOffProduct()
     {
-        // Take runs with no ordering, so which six discounted products come back depends on the
-        // order the database returns.
+        // The six discounted products added last.
         var res = _context.Products
             .Where(c => c.OffPrice != 0)
+            .OrderByDescending(c => c.CreateDate)
             .Take(6)
             .AsQueryable().Select(c => new ProductViewModel
             {

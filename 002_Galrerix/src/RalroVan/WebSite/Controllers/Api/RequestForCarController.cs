@@ -201,9 +201,10 @@ namespace RalroVan.WebSite.Controllers.Api
         }
 
         [HttpGet("/verifyPaymentBuyCar")]
-        public async Task<IActionResult> VerifyPaymentBuyCar(string trans_id, int orderId, Int64 amount)
+        [AllowAnonymous]
+        public async Task<IActionResult> VerifyPaymentBuyCar(string trans_id, [FromQuery(Name = "order_id")] int orderId, Int64 amount)
         {
-            var order = _context.UserOrders.FirstOrDefault(c => c.Id == orderId && c.OrderType == OrderType.BuyRequest && !c.IsFinally);
+            var order = _context.UserOrders.FirstOrDefault(c => c.Id == orderId && (c.OrderType == OrderType.BuyRequest || c.OrderType == OrderType.SellRequest) && !c.IsFinally);
             if (order == null)
                 return Ok(new ResultDto
                 {

@@ -43,8 +43,9 @@ namespace Galrerix.WebSite.Areas.AdminCP.Controllers
 
                 return RedirectToAction(nameof(Index));
             }
-            catch
+            catch (Exception e)
             {
+                ModelState.AddModelError(string.Empty, e.Message);
                 return View(reqDiscount);
             }
         }
@@ -73,8 +74,9 @@ namespace Galrerix.WebSite.Areas.AdminCP.Controllers
 
                 return RedirectToAction(nameof(Index));
             }
-            catch
+            catch (Exception e)
             {
+                ModelState.AddModelError(string.Empty, e.Message);
                 return View(discount);
             }
         }

@@ -107,7 +107,9 @@ namespace Galrerix.WebSite.Areas.AdminCP.Controllers
                 ShortDescription=c.ShortDescription,
                 OldImages=_context.Images.Where(s=>s.RelatedId==c.Id && s.RelatedType=="Product").Select(c=>c.ImageSrc).ToList(),
                 Id=c.Id,
-            }).First(c=>c.Id==id);
+            }).FirstOrDefault(c=>c.Id==id);
+            if (model == null)
+                return NotFound();
             return View(model);
         }
         [HttpPost]
