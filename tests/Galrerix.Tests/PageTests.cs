@@ -10,12 +10,14 @@ public class PageTests(SiteFactory site) : IClassFixture<SiteFactory>
     public async Task PagesAnswer()
     {
         var client = site.CreateClient();
+        var admin = await Auth.Admin(site);
         foreach (var url in new[] { "/", "/Home/Error", "/image", "/r-a-admin", "/Admincp", "/AdminCP/Discount", "/AdminCP/Discount/Create",
                      "/AdminCP/Price", "/AdminCP/Products/Create" })
         {
-            var response = await client.GetAsync(url);
+            var response = await (url.StartsWith("/Admin") ? admin : client).GetAsync(url);
             Assert.True(response.StatusCode == HttpStatusCode.OK, url + ": " + await response.Content.ReadAsStringAsync());
         }
+        Assert.Equal("/r-a-admin", (await client.GetAsync("/AdminCP/Price")).RequestMessage.RequestUri.AbsolutePath);
         Assert.Contains("پرداخت با موفقیت انجام شد", await client.GetStringAsync("/PaymentStatus?Status=true&Url=/"));
         Assert.Contains("پرداخت ناموفق بود", await client.GetStringAsync("/PaymentStatus?Status=false&Url=/"));
     }

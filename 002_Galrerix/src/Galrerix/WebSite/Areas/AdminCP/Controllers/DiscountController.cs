@@ -1,6 +1,7 @@
 using RalroVan.Application.Interfaces.Context;
 using RalroVan.Domain.Entities.Discounts;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
@@ -9,6 +10,7 @@ using System.Linq;
 namespace Galrerix.WebSite.Areas.AdminCP.Controllers
 {
     [Area("AdminCP")]
+    [Authorize(Roles = "admin")]
     [ApiExplorerSettings(IgnoreApi = true)]
     public class DiscountController : Controller
     {

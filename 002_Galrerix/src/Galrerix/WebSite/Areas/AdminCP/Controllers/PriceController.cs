@@ -1,6 +1,7 @@
 using RalroVan.Application.Interfaces.Context;
 using RalroVan.Domain.Entities.Units;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.ComponentModel.DataAnnotations;
@@ -9,6 +10,7 @@ using System.Linq;
 namespace Galrerix.WebSite.Areas.AdminCP.Controllers
 {
     [Area("AdminCP")]
+    [Authorize(Roles = "admin")]
     [ApiExplorerSettings(IgnoreApi = true)]
     public class PriceController : Controller
     {

@@ -3,6 +3,7 @@ using RalroVan.Common.Services.SaveFile;
 using RalroVan.Domain.Entities.Media;
 using RalroVan.Domain.Entities.Shop;
 using Galrerix.Domain.ViewModels.ShopViewModel;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.EntityFrameworkCore;
@@ -10,6 +11,7 @@ using Microsoft.EntityFrameworkCore;
 namespace Galrerix.WebSite.Areas.AdminCP.Controllers
 {
     [Area("AdminCP")]
+    [Authorize(Roles = "admin")]
     [ApiExplorerSettings(IgnoreApi = true)]
     public class ProductsController : Controller
     {
