@@ -49,6 +49,7 @@ public static class Auth
         {
             ["UserName"] = "adminad", ["Password"] = "<ADMIN_PASSWORD>"
         }));
+        signIn.EnsureSuccessStatusCode();
         Assert.Equal("/Admincp", signIn.RequestMessage.RequestUri.AbsolutePath);
         return client;
     }

@@ -45,7 +45,7 @@ public class PageTests(SiteFactory site) : IClassFixture<SiteFactory>
     [Fact]
     public async Task AdminManagesDiscounts()
     {
-        var client = await SignIn(site.CreateClient());
+        var client = await Auth.Admin(site);
         var fields = new Dictionary<string, string>
         {
             ["Title"] = "تخفیف", ["DiscountType"] = "0", ["DiscountPriceType"] = "1", ["Price"] = "10", ["Code"] = "OFF10",
@@ -68,7 +68,7 @@ public class PageTests(SiteFactory site) : IClassFixture<SiteFactory>
     [Fact]
     public async Task AdminSavesPrices()
     {
-        var client = await SignIn(site.CreateClient());
+        var client = await Auth.Admin(site);
         await Submit(client, "/AdminCP/Price", "/AdminCP/Price", new()
         {
             ["Id"] = "1", ["InvitedUser"] = "2", ["BuyRequest"] = "3", ["SellRequest"] = "4", ["Register"] = "5", ["AdPrice"] = "6",
@@ -81,7 +81,7 @@ public class PageTests(SiteFactory site) : IClassFixture<SiteFactory>
     [Fact]
     public async Task AdminManagesProducts()
     {
-        var client = await SignIn(site.CreateClient());
+        var client = await Auth.Admin(site);
         var fields = new Dictionary<string, string>
         {
             ["Name"] = "روغن تست", ["ShortDescription"] = "کوتاه", ["Description"] = "بلند", ["Price"] = "500",
@@ -106,14 +106,6 @@ public class PageTests(SiteFactory site) : IClassFixture<SiteFactory>
         await Submit(client, "/Admincp", $"/AdminCP/Products/Delete/{id}", new());
         site.Db(db => Assert.False(db.Products.Any(p => p.Id == id) || db.Images.Any(i => i.RelatedId == id && i.RelatedType == "Product")));
         Assert.False(File.Exists(site.MediaPath("Product", second)));
-    }
-
-    static async Task<HttpClient> SignIn(HttpClient client)
-    {
-        await client.GetAsync("/set-admin");
-        var page = await Submit(client, "/r-a-admin", "/r-a-admin", new() { ["UserName"] = "adminad", ["Password"] = "<ADMIN_PASSWORD>" });
-        Assert.Contains("<title>محصولات</title>", page); // landed on /Admincp
-        return client;
     }
 
     /// <summary>

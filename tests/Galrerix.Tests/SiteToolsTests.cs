@@ -43,15 +43,7 @@ public class SiteToolsTests(SiteFactory site) : IClassFixture<SiteFactory>
         Assert.True((bool)reply["isSuccess"]);
         Assert.Equal(401, (int)(await client.GetAsync("/api/Problem/GetAllProblems")).StatusCode);
 
-        (await client.GetAsync("/set-admin")).EnsureSuccessStatusCode();
-        var signIn = await client.PostAsync("/r-a-admin", new FormUrlEncodedContent(new Dictionary<string, string>
-        {
-            ["UserName"] = "adminad", ["Password"] = "<ADMIN_PASSWORD>"
-        }));
-        Assert.Equal("/Admincp", signIn.Headers.Location.OriginalString);
-        client.DefaultRequestHeaders.Add("Cookie", string.Join("; ", signIn.Headers.GetValues("Set-Cookie").Select(c => c.Split(';')[0])));
-
-        var problems = await SiteFactory.Json(await client.GetAsync("/api/Problem/GetAllProblems"));
+        var problems = await SiteFactory.Json(await (await Auth.Admin(site)).GetAsync("/api/Problem/GetAllProblems"));
         Assert.Equal("صفحه باز نمی شود", (string)problems.Single()["description"]);
     }
 
