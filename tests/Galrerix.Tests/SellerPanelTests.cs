@@ -1,5 +1,5 @@
 using System.Net.Http.Json;
-using Galrerix.Domain.Entities.Saller;
+using Galrerix.Domain.Entities.Sellers;
 using RalroVan.Domain.Entities.Media;
 using RalroVan.Domain.Entities.Orders;
 using RalroVan.Domain.Entities.Shop;

@@ -1,5 +1,5 @@
 using System.Net.Http.Json;
-using Galrerix.Domain.Entities.Propblems;
+using Galrerix.Domain.Entities.Problems;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;

@@ -1,8 +1,8 @@
 using Galrerix.Domain.Entities.CarInspections;
 using Galrerix.Domain.Entities.Exhibitions;
 using Galrerix.Domain.Entities.OilLearn;
-using Galrerix.Domain.Entities.Propblems;
-using Galrerix.Domain.Entities.Saller;
+using Galrerix.Domain.Entities.Problems;
+using Galrerix.Domain.Entities.Sellers;
 using Galrerix.Domain.Entities.Shop;
 using Galrerix.Domain.Entities.UnUsedCars;
 using Microsoft.AspNetCore.Identity;

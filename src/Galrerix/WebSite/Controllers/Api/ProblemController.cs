@@ -1,6 +1,6 @@
 using RalroVan.Application.Interfaces.Context;
 using RalroVan.Common.Dto;
-using Galrerix.Domain.Entities.Propblems;
+using Galrerix.Domain.Entities.Problems;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;

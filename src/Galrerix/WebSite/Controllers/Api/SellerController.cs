@@ -7,7 +7,7 @@ using RalroVan.Common.Dto;
 using RalroVan.Common.Services.SaveFile;
 using Galrerix.Domain.ViewModels.SellerAgentViewModel;
 using RalroVan.Domain.Entities.Media;
-using Galrerix.Domain.Entities.Saller;
+using Galrerix.Domain.Entities.Sellers;
 using RalroVan.Domain.Entities.User;
 using RalroVan.Domain.Entities.Shop;
 using RalroVan.Domain.Entities.Orders;

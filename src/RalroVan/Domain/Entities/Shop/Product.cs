@@ -1,5 +1,5 @@
 using RalroVan.Domain.Entities.Media;
-using Galrerix.Domain.Entities.Saller;
+using Galrerix.Domain.Entities.Sellers;
 using Galrerix.Domain.Entities.Shop;
 using System;
 using System.Collections.Generic;

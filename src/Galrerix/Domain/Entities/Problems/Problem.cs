@@ -1,4 +1,4 @@
-namespace Galrerix.Domain.Entities.Propblems
+namespace Galrerix.Domain.Entities.Problems
 {
     public class Problem
     {

@@ -1,4 +1,4 @@
-namespace Galrerix.Domain.Entities.Saller
+namespace Galrerix.Domain.Entities.Sellers
 {
     /// <summary>
     /// A user's shop in the store; products point to it through SellerAgentId.
