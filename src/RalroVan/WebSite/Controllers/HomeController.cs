@@ -134,7 +134,7 @@ namespace RalroVan.WebSite.Controllers
        
             _context.Ads.RemoveRange(dataDivarAds);
             _context.AdImages.RemoveRange(imagesWithDivarAd);
-            _saveFile.DeleteFIle(imagesWithDivarAd.Select(c=>c.ImageName).ToList(), "Ads");
+            _saveFile.DeleteFile(imagesWithDivarAd.Select(c=>c.ImageName).ToList(), "Ads");
 
             _context.SaveChanges();
             

@@ -508,7 +508,7 @@ public class SellerController : ControllerBase
             var imagesList = _context.Images.Where(c => c.RelatedId == product.Id && c.RelatedType == "Product").ToList();
             _context.Images.RemoveRange(imagesList);
             await _context.SaveChangesAsync();
-            _saveFileService.DeleteFIle(imagesList.Select(c => c.ImageSrc).ToList(), "Product");
+            _saveFileService.DeleteFile(imagesList.Select(c => c.ImageSrc).ToList(), "Product");
             return Ok(new ResultDto()
             {
                 Message = "محصول با موفقیت حذف شد",
@@ -676,7 +676,7 @@ public class SellerController : ControllerBase
             }
 
             _context.Images.RemoveRange(removeImages);
-            _saveFileService.DeleteFIle(removeImages.Select(c => c.ImageSrc).ToList(),
+            _saveFileService.DeleteFile(removeImages.Select(c => c.ImageSrc).ToList(),
                 "Product");
         }
     }

@@ -219,7 +219,7 @@ namespace Galrerix.WebSite.Controllers.Api
 
             // Files are deleted before the rows; if SaveChangesAsync then fails, the rows remain
             // pointing at files that no longer exist.
-            _saveFileService.DeleteFIle(images.Select(c => c.ImageSrc).ToList(), "UnUsedCar");
+            _saveFileService.DeleteFile(images.Select(c => c.ImageSrc).ToList(), "UnUsedCar");
 
             _context.Images.RemoveRange(images);
             _context.UnusedCars.Remove(unUsedCar);
@@ -417,7 +417,7 @@ namespace Galrerix.WebSite.Controllers.Api
                 // The rows are only marked for removal; they leave the database at the caller's
                 // next SaveChangesAsync, while the files are deleted right away by the next line.
                 _context.Images.RemoveRange(removeImages);
-                _saveFileService.DeleteFIle(removeImages.Select(c => c.ImageSrc).ToList(), "UnUsedCar");
+                _saveFileService.DeleteFile(removeImages.Select(c => c.ImageSrc).ToList(), "UnUsedCar");
             }
         }
         #endregion

@@ -20,8 +20,8 @@ namespace RalroVan.Common.Services.SaveFile
         string UploadFile(SaveFileServiceRequest request);
         Task<string> UploadFileWithWaterMark(SaveFileServiceRequestWithWaterMark request);
         string DownloadFileFromUrl(string url, string fileName, string folderName);
-        void DeleteFIle(string fileName, string folderName);
-        void DeleteFIle(List<string> fileNames, string folderName);
+        void DeleteFile(string fileName, string folderName);
+        void DeleteFile(List<string> fileNames, string folderName);
     }
 
     /// <summary>
@@ -73,17 +73,17 @@ namespace RalroVan.Common.Services.SaveFile
             return fileName;
         }
 
-        public void DeleteFIle(string fileName, string folderName)
+        public void DeleteFile(string fileName, string folderName)
         {
             var path = Path.Combine(_root, folderName, fileName ?? "");
             if (File.Exists(path))
                 File.Delete(path);
         }
 
-        public void DeleteFIle(List<string> fileNames, string folderName)
+        public void DeleteFile(List<string> fileNames, string folderName)
         {
             foreach (var fileName in fileNames)
-                DeleteFIle(fileName, folderName);
+                DeleteFile(fileName, folderName);
         }
 
         private string GetPath(string folderName, string fileName)

@@ -422,7 +422,7 @@ namespace RalroVan.WebSite.Controllers.Api
             var adImage = _context.AdImages.Where(c => c.AdId == ad.Id)
                 .ToList();
            
-            _saveFileService.DeleteFIle(adImage.Select(c=>c.ImageName).ToList(),"Ads");
+            _saveFileService.DeleteFile(adImage.Select(c=>c.ImageName).ToList(),"Ads");
             _context.AdImages.RemoveRange(adImage);
             _context.Ads.Remove(ad);
 
@@ -453,7 +453,7 @@ namespace RalroVan.WebSite.Controllers.Api
                 });
             }
 
-            _saveFileService.DeleteFIle(image.ImageName, "Ads");
+            _saveFileService.DeleteFile(image.ImageName, "Ads");
             _context.AdImages.Remove(image);
 
             await _context.SaveChangesAsync();
@@ -722,7 +722,7 @@ namespace RalroVan.WebSite.Controllers.Api
                 }
 
                 _context.AdImages.RemoveRange(InActiveAdImages);
-                _saveFileService.DeleteFIle(InActiveAdImages.Select(c=>c.ImageName).ToList(), "Ads");
+                _saveFileService.DeleteFile(InActiveAdImages.Select(c=>c.ImageName).ToList(), "Ads");
             }
             
             

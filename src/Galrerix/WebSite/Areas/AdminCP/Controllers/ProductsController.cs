@@ -136,7 +136,7 @@ namespace Galrerix.WebSite.Areas.AdminCP.Controllers
                 if (model.Images!=null)
                 {
                     var images=_context.Images.Where(c=>c.RelatedId==product.Id && c.RelatedType=="Product").ToList();
-                    _saveFile.DeleteFIle(images.Select(c=>c.ImageSrc).ToList(),"Product");
+                    _saveFile.DeleteFile(images.Select(c=>c.ImageSrc).ToList(),"Product");
                     _context.Images.RemoveRange(images);
                     foreach (var item in model.Images)
                     {
@@ -171,7 +171,7 @@ namespace Galrerix.WebSite.Areas.AdminCP.Controllers
                 _context.Images.RemoveRange(images);
                 _context.Products.Remove(product);
                 _context.SaveChanges();
-                _saveFile.DeleteFIle(images.Select(c=>c.ImageSrc).ToList(),"Product");
+                _saveFile.DeleteFile(images.Select(c=>c.ImageSrc).ToList(),"Product");
                 return RedirectToAction(nameof(Index));
             }
             catch
