@@ -3,7 +3,7 @@ using System.ComponentModel.DataAnnotations;
 namespace RalroVan.Domain.Entities.Ads
 {
     /// <summary>
-    /// The API lists ads whose status number is 1 (Accepted).
+    /// The API lists Accepted ads.
     /// </summary>
     public enum AdStatus
     {
@@ -21,7 +21,7 @@ namespace RalroVan.Domain.Entities.Ads
     }
 
     /// <summary>
-    /// Members are lower case to match Car.BodyTypeEnglish, and ads are counted by their numbers.
+    /// Members are lower case to match the names in Car.BodyTypeEnglish.
     /// </summary>
     public enum BodyType
     {

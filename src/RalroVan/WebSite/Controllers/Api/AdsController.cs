@@ -36,7 +36,7 @@ namespace RalroVan.WebSite.Controllers.Api
 		[HttpGet]
 		public async Task<IActionResult> GetInstantAds()
 		{
-			var ad = _context.Ads.Where(c => (int)c.AdStatus == 1 &&  c.IsInstant)
+			var instantAds = _context.Ads.Where(c => c.AdStatus == AdStatus.Accepted &&  c.IsInstant)
 				.Include(c => c.Images)
                 .OrderByDescending(c => c.CreatedDate)
                 .Take(10).Select(c =>new AdCarouselItemViewModel()
@@ -55,14 +55,14 @@ namespace RalroVan.WebSite.Controllers.Api
 				}).ToList();
 
 
-			return Ok(ad);
+			return Ok(instantAds);
 		}
 
 
 		[HttpGet]
 		public async Task<IActionResult> GetLadderAds()
 		{
-			var ladderAds = _context.Ads.Where(c => (int)c.AdStatus == 1 && c.LadderTime != null).OrderByDescending(c=>c.CreatedDate).Take(10).ToList();
+			var ladderAds = _context.Ads.Where(c => c.AdStatus == AdStatus.Accepted && c.LadderTime != null).OrderByDescending(c=>c.CreatedDate).Take(10).ToList();
 			return Ok(ladderAds);
 		}
 
@@ -77,7 +77,7 @@ namespace RalroVan.WebSite.Controllers.Api
 				.Include(c => c.Images)
 				.Include(c => c.AdCategory)
 				.Include(c => c.YearOfConstruction)
-				.Where(c => (int)c.AdStatus == 1).AsQueryable();
+				.Where(c => c.AdStatus == AdStatus.Accepted).AsQueryable();
 
 			//search
 
@@ -196,12 +196,12 @@ namespace RalroVan.WebSite.Controllers.Api
 
 
 
-			var ad = new PaginationListDto<AdCarouselItemViewModel>();
+			var pagedAds = new PaginationListDto<AdCarouselItemViewModel>();
 
-			ad.CurrentPage = request.Page;
+			pagedAds.CurrentPage = request.Page;
 
 			var rowsCount = 0;
-			ad.Data = ads.AsEnumerable().ToPaged(request.Page, 16, out rowsCount).Select(c => new AdCarouselItemViewModel()
+			pagedAds.Data = ads.AsEnumerable().ToPaged(request.Page, 16, out rowsCount).Select(c => new AdCarouselItemViewModel()
 			{
 				Price = c.Price,
 				DocType = c.DocStatus == DocStatus.Free ? "آزاد" : "در رهن",
@@ -214,21 +214,20 @@ namespace RalroVan.WebSite.Controllers.Api
 				CategoryName = c.AdCategory.Name,
 				IsInstant = c.IsInstant
 			}).ToList();
-			ad.RowsCount = (int)GetPageCount(rowsCount, 16);
+			pagedAds.RowsCount = (int)GetPageCount(rowsCount, 16);
 
-			return Ok(ad);
+			return Ok(pagedAds);
 		}
 
 		private decimal GetPageCount(decimal rowsCount, decimal pageSize)
 		{
-			var num = rowsCount / pageSize;
-			return decimal.Ceiling(num);
+			return decimal.Ceiling(rowsCount / pageSize);
 		}
 
 		[HttpGet]
 		public async Task<IActionResult> GetSimilarAds(int modelId, int currentId)
 		{
-			var ads = await _context.Ads.Where(c => (int)c.AdStatus == 1 &&c.ModelId == modelId && c.Id != currentId)
+			var ads = await _context.Ads.Where(c => c.AdStatus == AdStatus.Accepted &&c.ModelId == modelId && c.Id != currentId)
 				.OrderByDescending(c => c.CreatedDate).Include(c => c.Images).OrderByDescending(c => c.CreatedDate).Take(10).Select(c =>
 					new AdCarouselItemViewModel()
 					{
@@ -280,7 +279,7 @@ namespace RalroVan.WebSite.Controllers.Api
 		[HttpGet]
 		public async Task<ActionResult> GetLastAd()
         {
-            var ads = await _context.Ads.Where(c => (int)c.AdStatus == 1).OrderByDescending(c => c.CreatedDate).Include(c => c.Images.Where(al => al.IsDefaultImage)).Take(4).Select(c => new AdApiViewModel
+            var ads = await _context.Ads.Where(c => c.AdStatus == AdStatus.Accepted).OrderByDescending(c => c.CreatedDate).Include(c => c.Images.Where(al => al.IsDefaultImage)).Take(4).Select(c => new AdApiViewModel
             {
                 AdType = c.AdType,	
                 Price = c.Price,
@@ -305,12 +304,12 @@ namespace RalroVan.WebSite.Controllers.Api
 			
 			var data = new BodyTypeCount()
 			{
-				Convertible = _context.Ads.Count(c=> (int)c.BodyType == 0 && (int)c.AdStatus == 1) ,
-                Coupe = _context.Ads.Count(c => (int)c.BodyType == 2 && (int)c.AdStatus == 1),
-                Hatchback = _context.Ads.Count(c => (int)c.BodyType == 4 && (int)c.AdStatus == 1),
-                Pickup = _context.Ads.Count(c => (int)c.BodyType == 5 && (int)c.AdStatus == 1),
-                Sedan = _context.Ads.Count(c => (int)c.BodyType == 3 && (int)c.AdStatus == 1),
-                Suv = _context.Ads.Count(c => (int)c.BodyType ==1 && (int)c.AdStatus == 1),
+				Convertible = _context.Ads.Count(c=> c.BodyType == BodyType.convertible && c.AdStatus == AdStatus.Accepted) ,
+                Coupe = _context.Ads.Count(c => c.BodyType == BodyType.coupe && c.AdStatus == AdStatus.Accepted),
+                Hatchback = _context.Ads.Count(c => c.BodyType == BodyType.hatchback && c.AdStatus == AdStatus.Accepted),
+                Pickup = _context.Ads.Count(c => c.BodyType == BodyType.pickup && c.AdStatus == AdStatus.Accepted),
+                Sedan = _context.Ads.Count(c => c.BodyType == BodyType.sedan && c.AdStatus == AdStatus.Accepted),
+                Suv = _context.Ads.Count(c => c.BodyType == BodyType.suv && c.AdStatus == AdStatus.Accepted),
 
             };
 
