@@ -142,7 +142,7 @@ namespace RalroVan.WebSite.Controllers.Api
 
                     if (request.NewImages != null)
                     {
-                        foreach (var s in request.NewImages)
+                        foreach (var newImage in request.NewImages)
                         {
                             _context.AdImages.Add(
                                 new AdImage
@@ -151,13 +151,13 @@ namespace RalroVan.WebSite.Controllers.Api
                                     ImageName = await _saveFileService.UploadFileWithWaterMark(
                                         new SaveFileServiceRequestWithWaterMark
                                         {
-                                            File = s.ImageName,
+                                            File = newImage.ImageName,
                                             FolderName = "Ads",
                                             WaterMark = "Galrerix.com",
                                         }),
                                     ImageAlt = ad.Title,
-                                    IsDefaultImage = s.IsDefaultImage,
-                                    Order = s.Order,
+                                    IsDefaultImage = newImage.IsDefaultImage,
+                                    Order = newImage.Order,
                                 });
                             await _context.SaveChangesAsync();
                         }
@@ -192,7 +192,7 @@ namespace RalroVan.WebSite.Controllers.Api
 
                 if (!CheckUserHaveFreeAd())
                 {
-                    var carType = _context.Cars.First(c => c.CarTypeId == request.ModelDiversityId)
+                    var bodyTypeName = _context.Cars.First(c => c.CarTypeId == request.ModelDiversityId)
                         .BodyTypeEnglish;
 
                     var ad = new Ad
@@ -212,7 +212,7 @@ namespace RalroVan.WebSite.Controllers.Api
                         Price = request.Price,
                         YearOfConstructionId = request.YearOfConstruction,
                         Operation = request.operation,
-                        BodyType = (BodyType)Enum.Parse(typeof(BodyType), carType),
+                        BodyType = Enum.Parse<BodyType>(bodyTypeName),
                         DocStatus = request.DocStatus,
                         DocType = request.DocType,
                         BodyStatus = request.BodyStatus,
@@ -284,7 +284,7 @@ namespace RalroVan.WebSite.Controllers.Api
                 else
                 {
 
-                    var carType = _context.Cars.FirstOrDefault(c => c.ModelId == request.ModelId)
+                    var bodyTypeName = _context.Cars.FirstOrDefault(c => c.ModelId == request.ModelId)
                         ?.BodyTypeEnglish;
                     var ad = new Ad
                     {
@@ -304,7 +304,7 @@ namespace RalroVan.WebSite.Controllers.Api
                         YearOfConstructionId = request.YearOfConstruction,
                         Operation = request.operation,
                         UserAppId = Utils.GetUserId(User),
-                        BodyType = (BodyType)Enum.Parse(typeof(BodyType), carType ?? "sedan") ,
+                        BodyType = Enum.Parse<BodyType>(bodyTypeName ?? "sedan") ,
                         DocStatus = request.DocStatus,
                         DocType = request.DocType,
                         BodyStatus = request.BodyStatus,

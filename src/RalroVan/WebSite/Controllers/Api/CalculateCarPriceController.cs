@@ -74,18 +74,17 @@ public class CalculateCarPriceController : ControllerBase
 
             // The rows come from the first child of the price table, and each row is assumed to
             // nest name, type name and price at fixed child positions.
-            var results = htmlDocument.DocumentNode.SelectSingleNode("//table[@class='priceList_table__ThTF6']")
+            var rows = htmlDocument.DocumentNode.SelectSingleNode("//table[@class='priceList_table__ThTF6']")
                 .ChildNodes.First().ChildNodes;
 
-            CalculateCarPriceViewModel model = new CalculateCarPriceViewModel();
-            model = new CalculateCarPriceViewModel()
+            CalculateCarPriceViewModel model = new CalculateCarPriceViewModel()
             {
                 CurrentPrice = currentPrice,
                 MaxPrice = maxPrice,
                 MinPrice = minPrice,
                 AnotherTypesList = new List<AnotherTypes>()
             };
-            foreach (var node in results)
+            foreach (var node in rows)
             {
                 var name = node.ChildNodes[0].ChildNodes[0].ChildNodes[0].InnerText;
                 var typeName = node.ChildNodes[0].ChildNodes[0].ChildNodes[1].InnerText;

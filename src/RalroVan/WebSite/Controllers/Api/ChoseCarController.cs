@@ -43,7 +43,7 @@ public class ChoseCarController : Controller
         var query= _context.Models.OrderBy(c=>c.Name).AsQueryable();
         if (manufacturerId.HasValue)
         {
-            query = query.Where(models=>models.ManufacturerId==manufacturerId);
+            query = query.Where(c=>c.ManufacturerId==manufacturerId);
         }
 
         var list = await query.ToListAsync();

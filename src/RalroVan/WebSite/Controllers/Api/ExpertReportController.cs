@@ -66,8 +66,7 @@ public class ExpertReportController : ControllerBase
     {
         // The user is looked up by name taken from the first claim, which relies on the same claim
         // ordering as the write above.
-        var user=await _userManager.FindByNameAsync(User.Claims.First().Value);
-        return user;
+        return await _userManager.FindByNameAsync(User.Claims.First().Value);
     }
 
 }

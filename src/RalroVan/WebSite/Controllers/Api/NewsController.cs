@@ -60,7 +60,7 @@ public class NewsController : Controller
     [HttpGet]
     public IActionResult Index(string query, int page = 1)
     {
-        int rowCount = 16;
+        int pageSize = 16;
         // Items are sorted newest first, and the optional query filters them by a substring of the
         // name.
         var news = _context.Newses.OrderByDescending(c => c.CreatedTime).AsQueryable();
@@ -72,7 +72,7 @@ public class NewsController : Controller
         var model = new PaginationListDto<NewsApiViewModel>()
         {
             CurrentPage = page,
-            Data = news.AsEnumerable().ToPaged(page, 16, out var itemsCount).Select(c => new NewsApiViewModel()
+            Data = news.AsEnumerable().ToPaged(page, pageSize, out var itemsCount).Select(c => new NewsApiViewModel()
             {
                 Body = c.Body,
                 CreatedTime = c.CreatedTime.ToShamsi(),
@@ -81,7 +81,7 @@ public class NewsController : Controller
                 Id = c.Id,
                 Name = c.Name
             }).ToList(),
-            RowsCount = (int)GetPageCount(itemsCount, rowCount )
+            RowsCount = (int)GetPageCount(itemsCount, pageSize )
         };
         return Ok(model);
     }

@@ -35,7 +35,6 @@ namespace RalroVan.WebSite.Controllers.Api
         [HttpGet]
         public async Task<IActionResult> GetUserActiveCart()
         {
-            var userId = Utils.GetUserId(User);
             var activeOrder = await GetActiveOrder();
 
             List<string> listOfErrors = new(); // لیست خطاها را ایجاد می کنیم
@@ -501,7 +500,7 @@ namespace RalroVan.WebSite.Controllers.Api
                     await _context.SaveChangesAsync();
                 }
 
-                var result1 = await _payeGatewayService.GetPaymentToken(new PaymentRequest
+                var paymentResponse = await _payeGatewayService.GetPaymentToken(new PaymentRequest
                 {
                     CallBackUrl = "https://shop.example/verifyProductOrder",
                     OrderId = order.Id,
@@ -511,7 +510,7 @@ namespace RalroVan.WebSite.Controllers.Api
 
                 return Ok(new
                 {
-                    redirectUrl = "https://nextpay.org/nx/gateway/payment/" + result1.trans_id
+                    redirectUrl = "https://nextpay.org/nx/gateway/payment/" + paymentResponse.trans_id
                 });
             }
 
@@ -747,9 +746,7 @@ namespace RalroVan.WebSite.Controllers.Api
         {
             var userId = Utils.GetUserId(User);
 
-            var order = await _context.UserOrders.Include(c => c.OrderItems).FirstOrDefaultAsync(c => c.IsFinally == false && c.UserId == userId && c.OrderType == OrderType.خرید_از_فروشگاه);
-
-            return order;
+            return await _context.UserOrders.Include(c => c.OrderItems).FirstOrDefaultAsync(c => c.IsFinally == false && c.UserId == userId && c.OrderType == OrderType.خرید_از_فروشگاه);
         }
 
         private async Task<int> CreateOrder()

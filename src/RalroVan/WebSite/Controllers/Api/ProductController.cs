@@ -158,7 +158,6 @@ public class ProductController : ControllerBase
     }
 
     #region Helper Functions
-    // GetPageCount
     private decimal GetPageCount(decimal rowsCount, decimal pageSize)
     {
         // Decimal division keeps the fraction so the ceiling counts a partial last page: 33 rows

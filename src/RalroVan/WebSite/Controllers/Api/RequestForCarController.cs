@@ -78,9 +78,9 @@ namespace RalroVan.WebSite.Controllers.Api
                 await _userManager.UpdateAsync(user);
                 await _context.SaveChangesAsync();
                 var price = CalculatePrice(car.Price);
-                var returnResult = await SetRequestOrder(OrderType.BuyRequest, price, requestForBuy.Id, "https://portal.example/");
+                await SetRequestOrder(OrderType.BuyRequest, price, requestForBuy.Id, "https://portal.example/");
 
-                result.Message = "عملیات با موفقیت انجام شد";
+                result.Message = Constant.SuccessResult;
                 result.IsSuccess = true;
                 return Ok(new ResultDto
                 {
@@ -132,10 +132,10 @@ namespace RalroVan.WebSite.Controllers.Api
                 await _userManager.UpdateAsync(user);
                 await _context.SaveChangesAsync();
                 var price = CalculatePrice(car.Price);
-                var returnResult = await SetRequestOrder(OrderType.SellRequest, price, sellRequest.Id, "/");
+                await SetRequestOrder(OrderType.SellRequest, price, sellRequest.Id, "/");
                 return Ok(new ResultDto()
                 {
-                    Message = "عملیات با موفقیت انجام شد",
+                    Message = Constant.SuccessResult,
                     IsSuccess = true
                 });
             }
@@ -165,13 +165,12 @@ namespace RalroVan.WebSite.Controllers.Api
             };
             await _context.UserOrders.AddAsync(order);
             await _context.SaveChangesAsync();
-            var returnResult = await _payment.GetPaymentToken(new PaymentRequest()
+            return await _payment.GetPaymentToken(new PaymentRequest()
             {
                 Price = price,
                 OrderId = order.Id,
                 CallBackUrl = callBackUrl
             });
-            return returnResult;
         }
         #endregion
 
@@ -233,8 +232,7 @@ namespace RalroVan.WebSite.Controllers.Api
         private async Task<UserApp> GetCurrentUser()
         {
 
-            var user = await _userManager.FindByNameAsync(User.Claims.First().Value);
-            return user;
+            return await _userManager.FindByNameAsync(User.Claims.First().Value);
 
         }
         #endregion
