@@ -30,14 +30,14 @@ namespace Galrerix.WebSite.Controllers.Api
         {
             var data = new List<SearchItemViewModel>();
 
-            // Despite the variable name, these are Products tagged as accessories.
-            var carInspections = await _context.Products.Select(c => new SearchItemViewModel
+            // These are Products tagged as accessories.
+            var accessories = await _context.Products.Select(c => new SearchItemViewModel
             {
                 Id = c.Id,
                 Name = c.Name,
                 SearchType = SearchType.Accessory,
             }).ToListAsync();
-            data.AddRange(carInspections);
+            data.AddRange(accessories);
 
             var carPrices = await _context.CarPrices.Select(c => new SearchItemViewModel
             {

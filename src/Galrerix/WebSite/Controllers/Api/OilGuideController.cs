@@ -49,9 +49,9 @@ public class OilGuideController : Controller
         {
             if (_context.CarDetails.Count(c => c.Name == carDetail.Name) > 1)
             {
-                var model2 = _context.CarDetails.Where(c => c.Name == carDetail.Name).ToList();
-                model2.RemoveAt(0);
-                _context.CarDetails.RemoveRange(model2);
+                var duplicates = _context.CarDetails.Where(c => c.Name == carDetail.Name).ToList();
+                duplicates.RemoveAt(0);
+                _context.CarDetails.RemoveRange(duplicates);
                 _context.SaveChanges();
                 Console.WriteLine("remove ...");
             }

@@ -49,10 +49,10 @@ public class SellerController : ControllerBase
     [HttpGet]
     public async Task<IActionResult> getUserFinalOrders(int page)
     {
-        var sallerAgent =  _context.SellerAgents.First(c => c.UserAppId == Utils.GetUserId(User));
+        var sellerAgent =  _context.SellerAgents.First(c => c.UserAppId == Utils.GetUserId(User));
         var res =  _context.UserOrders.
             Include(c =>c.OrderItems).ThenInclude(c => c.Product).
-            Where(c => c.IsFinally == true && c.OrderItems.Any(c => c.Product.SellerAgentId == sallerAgent.Id)).ToList();
+            Where(c => c.IsFinally == true && c.OrderItems.Any(c => c.Product.SellerAgentId == sellerAgent.Id)).ToList();
         return Ok(res);
     }
     #region Become Sseller
@@ -62,12 +62,12 @@ public class SellerController : ControllerBase
     {
         if (ModelState.IsValid)
         {
-            var isExit = await _userManager.Users.AnyAsync(c => c.PhoneNumber == request.PhoneNumber || c.UserName == request.PhoneNumber);
-            if (isExit)
+            var userExists = await _userManager.Users.AnyAsync(c => c.PhoneNumber == request.PhoneNumber || c.UserName == request.PhoneNumber);
+            if (userExists)
             {
                 var user = await _userManager.Users.FirstAsync(c => c.PhoneNumber == request.PhoneNumber || c.UserName == request.PhoneNumber);
-                var sallerAgent = _context.SellerAgents.Any(c => c.UserAppId == user.Id);
-                if (sallerAgent)
+                var hasSellerAgent = _context.SellerAgents.Any(c => c.UserAppId == user.Id);
+                if (hasSellerAgent)
                 {
                     return Ok(new ResultDto()
                     {
@@ -106,14 +106,14 @@ public class SellerController : ControllerBase
                 }
             }
 
-            var creteRes = await _userManager.CreateAsync(new UserApp()
+            var createRes = await _userManager.CreateAsync(new UserApp()
             {
                 PhoneNumber = request.PhoneNumber,
                 FullName = request.Name + " " + request.Family,
                 UserName = request.PhoneNumber
             });
 
-            if (creteRes.Succeeded)
+            if (createRes.Succeeded)
             {
                 var user = await _userManager.Users.FirstAsync(c => c.PhoneNumber == request.PhoneNumber || c.UserName == request.PhoneNumber);
                 var res = await _userManager.AddToRoleAsync(user, "seller");

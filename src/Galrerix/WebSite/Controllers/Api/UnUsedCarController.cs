@@ -75,7 +75,7 @@ namespace Galrerix.WebSite.Controllers.Api
                 _context.UnusedCars.Add(unUsedCar);
                 // The car is saved first so the database assigns its Id; the images below need
                 // that Id as RelatedId, and before this save it would still be the default value.
-                await _context.SaveChangesAsync(new System.Threading.CancellationToken());
+                await _context.SaveChangesAsync();
                 if (request.Images != null)
                 {
                     foreach (var item in request.Images)
@@ -97,7 +97,7 @@ namespace Galrerix.WebSite.Controllers.Api
                 }
                 // If an upload above throws, the car row from the first save stays without images,
                 // and files already written are not deleted.
-                await _context.SaveChangesAsync(new System.Threading.CancellationToken());
+                await _context.SaveChangesAsync();
                 return Ok(new ResultDto
                 {
                     IsSuccess = true,
@@ -143,7 +143,7 @@ namespace Galrerix.WebSite.Controllers.Api
 
                 _context.UnusedCars.Update(unUsedCar);
 
-                await _context.SaveChangesAsync(new System.Threading.CancellationToken());
+                await _context.SaveChangesAsync();
                 if (request.Images is not null)
                 {
                     foreach (var item in request.Images)
@@ -189,7 +189,7 @@ namespace Galrerix.WebSite.Controllers.Api
                         });
                     }
                 }
-                await _context.SaveChangesAsync(new System.Threading.CancellationToken());
+                await _context.SaveChangesAsync();
                 return Ok(new ResultDto
                 {
                     Message = RalroVan.Common.Constant.SuccessResult,
@@ -224,7 +224,7 @@ namespace Galrerix.WebSite.Controllers.Api
             _context.Images.RemoveRange(images);
             _context.UnusedCars.Remove(unUsedCar);
 
-            await _context.SaveChangesAsync(new System.Threading.CancellationToken());
+            await _context.SaveChangesAsync();
 
             return Ok(new ResultDto
             {
@@ -250,7 +250,7 @@ namespace Galrerix.WebSite.Controllers.Api
             unUsedCar.FinalPrice = request.Price;
 
             _context.UnusedCars.Update(unUsedCar);
-            await _context.SaveChangesAsync(new System.Threading.CancellationToken());
+            await _context.SaveChangesAsync();
 
             return Ok(new ResultDto
             {
@@ -274,7 +274,7 @@ namespace Galrerix.WebSite.Controllers.Api
             unUsedCar.PriceType = (unUsedCar.PriceType == UnUsedCarPriceType.ConsultationPrice ? UnUsedCarPriceType.SetPrice : UnUsedCarPriceType.ConsultationPrice);
 
             _context.UnusedCars.Update(unUsedCar);
-            await _context.SaveChangesAsync(new System.Threading.CancellationToken());
+            await _context.SaveChangesAsync();
 
             return Ok(new ResultDto
             {
@@ -299,7 +299,7 @@ namespace Galrerix.WebSite.Controllers.Api
             unUsedCar.IsAvailable = !unUsedCar.IsAvailable;
 
             _context.UnusedCars.Update(unUsedCar);
-            await _context.SaveChangesAsync(new System.Threading.CancellationToken());
+            await _context.SaveChangesAsync();
 
             return Ok(new ResultDto
             {
