@@ -34,16 +34,16 @@ namespace Galrerix.WebSite.CronJobs
 
             Console.WriteLine("remove old price ...");
             using var transaction = await _context.Database.BeginTransactionAsync();
-            var models=_context.CarPriceItems.ToList();
+            var priceItems=_context.CarPriceItems.ToList();
 
-            _context.CarPriceItems.RemoveRange(models);
+            _context.CarPriceItems.RemoveRange(priceItems);
 
 
-            var models1 = _context.CarPrices.ToList();
+            var prices = _context.CarPrices.ToList();
 
-            _context.CarPrices.RemoveRange(models1);
+            _context.CarPrices.RemoveRange(prices);
 
-            await _context.SaveChangesAsync(default);
+            await _context.SaveChangesAsync();
 
 
             Console.WriteLine("add in database ...");
@@ -59,7 +59,7 @@ namespace Galrerix.WebSite.CronJobs
                     IconName = IconName,
                 };
                 await _context.CarPrices.AddAsync(model);
-                await _context.SaveChangesAsync(default);
+                await _context.SaveChangesAsync();
 
                 var groupItems = item.ChildNodes[3].ChildNodes
                    .Where((item1, index1) => index1 % 2 != 0);
@@ -85,7 +85,7 @@ namespace Galrerix.WebSite.CronJobs
                     model.CarPriceItems.Add(carPriceItem);
                   
                 }
-                await _context.SaveChangesAsync(default);
+                await _context.SaveChangesAsync();
             }
             await transaction.CommitAsync();
             Console.WriteLine("save changes ...");

@@ -10,6 +10,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Quartz;
+using RalroVan.Persistence.Context;
 
 namespace Galrerix.WebSite.CronJobs
 {
@@ -36,28 +37,28 @@ namespace Galrerix.WebSite.CronJobs
 
             var web = new HtmlWeb();
 
-            var comboboxOptionsHtml = await web.LoadFromWebAsync(url);
-            var adesOptionsHtml = comboboxOptionsHtml.DocumentNode
+            var listHtml = await web.LoadFromWebAsync(url);
+            var adsHtml = listHtml.DocumentNode
                 .SelectSingleNode("//div[@class='browse-post-list-_-f3858']").ChildNodes;
-            adesOptionsHtml.Remove(0);
+            adsHtml.Remove(0);
 
-            foreach (var item in adesOptionsHtml)
+            foreach (var item in adsHtml)
             {
-                HtmlWeb web2 = new HtmlWeb();
+                HtmlWeb adWeb = new HtmlWeb();
 
                 try
                 {
 
-                    var html = await web2.LoadFromWebAsync(WebSites.Divar + item.FirstChild.GetAttributeValue("href", ""));
+                    var html = await adWeb.LoadFromWebAsync(WebSites.Divar + item.FirstChild.GetAttributeValue("href", ""));
 
                     HtmlNode _html = html.DocumentNode;
                     var adHtml = _html.SelectSingleNode("//div[@class='post-page__section--padded']");
 
-                    var IsCheapOrExpensive = int.Parse(_html.SelectSingleNode("//div[@class='kt-price-evaluation-row__indicator']")
+                    var percent = int.Parse(_html.SelectSingleNode("//div[@class='kt-price-evaluation-row__indicator']")
                         .GetAttributeValue("style", "").Replace("left:calc(", "").Split("-")[0]
                         .Replace("%", "").Trim());
 
-                    if (IsCheapOrExpensive > 51) //skip from expensive ads
+                    if (percent > 51) //skip from expensive ads
                     {
                         continue;
                     }
@@ -94,11 +95,11 @@ namespace Galrerix.WebSite.CronJobs
 
 
                     //Brand
-                    var choobe = _html.SelectNodes("//div[@class='kt-base-row kt-base-row--large kt-unexpandable-row']");
+                    var carInfos = _html.SelectNodes("//div[@class='kt-base-row kt-base-row--large kt-unexpandable-row']");
 
 
                     //Model
-                    var brand = choobe[0].LastChild.InnerText.Split(" ")[1];
+                    var brand = carInfos[0].LastChild.InnerText.Split(" ")[1];
                     var model = _context.Models.FirstOrDefault(c => c.Name.Contains(brand));
                     if (model is null)
                         continue;
@@ -125,19 +126,19 @@ namespace Galrerix.WebSite.CronJobs
 
                     ad.BodyStatus = BodyStatus.SecondColorAppearance;
 
-                    ad.Insurance = choobe[4].LastChild.InnerText;
+                    ad.Insurance = carInfos[4].LastChild.InnerText;
 
-                    ad.DefType = choobe[5].LastChild.InnerText == "دنده\u200Cای" ? DefType.Manual : DefType.Automatic;
+                    ad.DefType = carInfos[5].LastChild.InnerText == "دنده\u200Cای" ? DefType.Manual : DefType.Automatic;
 
-                    var req = choobe[choobe.Count - 2].LastChild.InnerText;
+                    var paymentType = carInfos[carInfos.Count - 2].LastChild.InnerText;
                     ad.AdStatus = AdStatus.Accepted;
                     ad.AdType = AdType.Normal;
                     ad.Link = WebSites.Divar + item.FirstChild.GetAttributeValue("href", "");
-                    ad.BodyType = (BodyType)Enum.Parse(typeof(BodyType), car.BodyTypeEnglish);
+                    ad.BodyType = Enum.Parse<BodyType>(car.BodyTypeEnglish);
                     ad.CreatedDate = DateTime.Now;
-                    if (req == "نقدی")
+                    if (paymentType == "نقدی")
                     {
-                        ad.Price = long.Parse(Utils.ToEnglishNumber(choobe[choobe.Count - 1]
+                        ad.Price = long.Parse(Utils.ToEnglishNumber(carInfos[carInfos.Count - 1]
                             .LastChild.InnerText.Replace("تومان", "").Trim().Replace("٬", "")));
                         if (ad.Price < 450000000)
                         {
@@ -150,7 +151,7 @@ namespace Galrerix.WebSite.CronJobs
                     }
 
                     ad.AdCategoryId = ad.Operation == 0 ? 1 : 2;
-                    ad.UserAppId = "0a0b379d-0e7a-442e-a90a-ba103f8595885";
+                    ad.UserAppId = DataBaseContext.SiteUserId;
 
 
 
@@ -161,7 +162,7 @@ namespace Galrerix.WebSite.CronJobs
 
 
                     _context.Ads.Add(ad);
-                    await _context.SaveChangesAsync(default);
+                    await _context.SaveChangesAsync();
 
                     // add images
 
@@ -181,7 +182,7 @@ namespace Galrerix.WebSite.CronJobs
                     }
                     Console.WriteLine(ad.Title + " added in db");
                     Console.WriteLine("*******************************************");
-                    await _context.SaveChangesAsync(default);
+                    await _context.SaveChangesAsync();
                 }
                 catch (Exception e)
                 {

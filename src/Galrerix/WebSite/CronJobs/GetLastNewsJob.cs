@@ -40,23 +40,23 @@ namespace Galrerix.WebSite.CronJobs
                 .First().ChildNodes[1].FirstChild.GetAttributeValue("href", "");
 
 
-            HtmlWeb web1 = new HtmlWeb();
+            HtmlWeb newsWeb = new HtmlWeb();
 
-            var html1 = web1.Load(WebSites.DonyayeKhodro + hrefNews);
+            var newsHtml = newsWeb.Load(WebSites.DonyayeKhodro + hrefNews);
 
 
             var url = hrefNews.Split("/");
             if (!_context.Newses.Any(c => c.Href == url.Last()))
             {
 
-                var picture = html1.DocumentNode.SelectSingleNode("//figure[@class='item-img']").ChildNodes[1]
+                var picture = newsHtml.DocumentNode.SelectSingleNode("//figure[@class='item-img']").ChildNodes[1]
                                 .GetAttributeValue("src", "");
                 var pictureName = url.Last() + "." + picture.Split(".").Last();
                 News news = new News
                 {
                     Href = url.Last(),
                     Name = url.Last().Replace("-", " "),
-                    Body = html1.DocumentNode.SelectSingleNode("//div[@class='item-body']").InnerHtml,
+                    Body = newsHtml.DocumentNode.SelectSingleNode("//div[@class='item-body']").InnerHtml,
                     FeatureImage = _saveFile.DownloadFileFromUrl(picture, pictureName, "News")
                 };
                 _context.Newses.Add(news);

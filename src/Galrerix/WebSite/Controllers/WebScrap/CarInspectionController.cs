@@ -42,13 +42,13 @@ public class CarInspectionController : Controller
                     CarInspectionCategory _category = new CarInspectionCategory();
                     if (node.ChildNodes[3].ChildNodes.Count > 5)
                     {
-                        var imageUrl3 = node.ChildNodes[3].ChildNodes[3].GetAttributeValue("data-src", "");
-                        var imageUrl4 = node.ChildNodes[3].ChildNodes[5].GetAttributeValue("data-src", "");
+                        var logoImageUrl = node.ChildNodes[3].ChildNodes[3].GetAttributeValue("data-src", "");
+                        var imageUrl = node.ChildNodes[3].ChildNodes[5].GetAttributeValue("data-src", "");
                         _category.LogoImage =
-                            _saveFile.DownloadFileFromUrl(imageUrl3, imageUrl3.Split("/").Last(),
+                            _saveFile.DownloadFileFromUrl(logoImageUrl, logoImageUrl.Split("/").Last(),
                                 "CarInspectionCategory");
                         _category.Image =
-                            _saveFile.DownloadFileFromUrl(imageUrl4, imageUrl4.Split("/").Last(),
+                            _saveFile.DownloadFileFromUrl(imageUrl, imageUrl.Split("/").Last(),
                                 "CarInspection");
                     }
 
@@ -58,7 +58,7 @@ public class CarInspectionController : Controller
                     Console.WriteLine("*******************************************************");
 
                     _context.CarInspectionCategories.Add(_category);
-                    await _context.SaveChangesAsync(CancellationToken.None);
+                    await _context.SaveChangesAsync();
                     brands.Add(_category);
                     var cars = node.ChildNodes[7].ChildNodes[1].ChildNodes[1].ChildNodes
                         .Where((item, index) => index % 2 != 0).ToList();
@@ -152,7 +152,7 @@ public class CarInspectionController : Controller
             }
 
             _context.CarInspections.Add(carInspection);
-            await _context.SaveChangesAsync(CancellationToken.None);
+            await _context.SaveChangesAsync();
             Console.WriteLine("get car properties...");
             foreach (var table in tables)
             {
@@ -163,7 +163,7 @@ public class CarInspectionController : Controller
                     CarInspectionId = carInspection.Id
                 };
                 _context.CarPropertyTitles.Add(model);
-                await _context.SaveChangesAsync(CancellationToken.None);
+                await _context.SaveChangesAsync();
                 var items = table.ChildNodes[1].ChildNodes[3].ChildNodes.Where((item, index) => index % 2 != 0)
                     .ToList();
                 foreach (var _item in items)
@@ -178,7 +178,7 @@ public class CarInspectionController : Controller
                     };
                     model.CarPropertyItems.Add(carProperty);
                     _context.CarPropertyItems.Add(carProperty);
-                    await _context.SaveChangesAsync(CancellationToken.None);
+                    await _context.SaveChangesAsync();
                 }
             }
             //DownloadImages
@@ -199,7 +199,7 @@ public class CarInspectionController : Controller
             Console.ForegroundColor = ConsoleColor.DarkGreen;
             Console.WriteLine("******************************************************");
             Console.ResetColor();
-            await _context.SaveChangesAsync(CancellationToken.None);
+            await _context.SaveChangesAsync();
         }
         catch (Exception e)
         {

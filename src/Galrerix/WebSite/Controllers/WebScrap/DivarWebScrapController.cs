@@ -5,6 +5,7 @@ using RalroVan.Common.Services.SaveFile;
 using RalroVan.Domain.Entities.Ads;
 using RalroVan.Domain.Entities.Cars;
 using Microsoft.AspNetCore.Mvc;
+using RalroVan.Persistence.Context;
 
 namespace Galrerix.WebSite.Controllers.WebScrap;
 
@@ -54,18 +55,18 @@ public class DivarWebScrapController : Controller
                 if (city == null)
                     continue;
                 ad.CityId = city.Id;
-                var xx = _html.SelectSingleNode("//div[@class='kt-group-row']").ChildNodes;
+                var group = _html.SelectSingleNode("//div[@class='kt-group-row']").ChildNodes;
                 ad.Operation = int.Parse(
-                    Utils.ToEnglishNumber(xx.First().LastChild.InnerText.Replace("٬", "")));
-                ad.Color = xx.Last().LastChild.InnerText;
+                    Utils.ToEnglishNumber(group.First().LastChild.InnerText.Replace("٬", "")));
+                ad.Color = group.Last().LastChild.InnerText;
                 var carInfos = _html.SelectNodes("//div[@class='kt-base-row kt-base-row--large kt-unexpandable-row']");
                 var brand = carInfos[0].LastChild.InnerText.Split(" ")[1];
-                var brandd = _context.Models.FirstOrDefault(c => c.Name.Contains(brand));
-                if (brandd == null)
+                var model = _context.Models.FirstOrDefault(c => c.Name.Contains(brand));
+                if (model == null)
                     continue;
-                ad.ModelId = brandd.Id;
-                int year = int.Parse(Utils.ToEnglishNumber(xx[1].LastChild.InnerText));
-                var _year = _context.YearOfConstructions.FirstOrDefault(c => c.CarYear == year && brandd.Id == c.ModelId);
+                ad.ModelId = model.Id;
+                int year = int.Parse(Utils.ToEnglishNumber(group[1].LastChild.InnerText));
+                var _year = _context.YearOfConstructions.FirstOrDefault(c => c.CarYear == year && model.Id == c.ModelId);
                 if (_year == null)
                     continue;
                 ad.YearOfConstructionId = _year.Id;
@@ -77,13 +78,13 @@ public class DivarWebScrapController : Controller
                 ad.BodyStatus = BodyStatus.Headlight;
                 ad.Insurance = carInfos[4].LastChild.InnerText;
                 ad.DefType = carInfos[5].LastChild.InnerText == "دنده\u200Cای" ? DefType.Manual : DefType.IronSplitter;
-                var finalDescription = carInfos[carInfos.Count - 2].LastChild.InnerText;
+                var paymentType = carInfos[carInfos.Count - 2].LastChild.InnerText;
                 ad.AdStatus = AdStatus.Confirmed;
                 ad.AdType = AdType.OfficeAd;
                 ad.Link = WebSites.Divar + item.FirstChild.GetAttributeValue("href", "");
-                ad.BodyType = (BodyType)Enum.Parse(typeof(BodyType), car.BodyTypeEnglish);
+                ad.BodyType = Enum.Parse<BodyType>(car.BodyTypeEnglish);
                 ad.CreatedDate = DateTime.Now;
-                if (finalDescription == "نقدی")
+                if (paymentType == "نقدی")
                 {
                     ad.Price = long.Parse(Utils.ToEnglishNumber(carInfos[carInfos.Count - 1].LastChild
                         .InnerText.Replace("تومان", "").Trim().Replace("٬", "")));
@@ -94,10 +95,10 @@ public class DivarWebScrapController : Controller
                     ad.Price = 0;
 
                 ad.AdCategoryId = ad.Operation == 0 ? 1 : 2;
-                ad.UserAppId = "0a0b379d-0e7a-442e-a90a-ba103f8595885";
+                ad.UserAppId = DataBaseContext.SiteUserId;
                 ad.Description = _html.SelectSingleNode("//p[@class='kt-description-row__text kt-description-row__text--primary']").InnerText;
                 _context.Ads.Add(ad);
-                await _context.SaveChangesAsync(CancellationToken.None);
+                await _context.SaveChangesAsync();
                 var imgDiv = _html.SelectSingleNode("//ul[@class='kt-carousel__thumbnail-scroller']");
                 if (imgDiv != null)
                 {
@@ -109,14 +110,14 @@ public class DivarWebScrapController : Controller
                         ImageAlt = ad.Title,
                         IsDefaultImage = true,
                         ImageName = _saveFile.DownloadFileFromUrl(imgSrc,
-                            (DateTime.Now.Ticks).ToString() + ".jpg", "Ads")
+                            DateTime.Now.Ticks.ToString() + ".jpg", "Ads")
                     });
                 }
 
                 Console.WriteLine(ad.Title + " added in db");
                 Console.WriteLine("*******************************************");
 
-                await _context.SaveChangesAsync(CancellationToken.None);
+                await _context.SaveChangesAsync();
             }
             catch (Exception e)
             {

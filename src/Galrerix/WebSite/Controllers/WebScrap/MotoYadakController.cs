@@ -34,10 +34,10 @@ public class MotoYadakController : Controller
                 id ++;
                 var url = element.LastChild.GetAttributeValue("href","");
                 System.Console.WriteLine($"{id} start geting product... "+ url);
-                var web2 = new HtmlWeb();
-                var doc2 = await web2.LoadFromWebAsync(element.LastChild.GetAttributeValue("href",""));
+                var productWeb = new HtmlWeb();
+                var productDoc = await productWeb.LoadFromWebAsync(element.LastChild.GetAttributeValue("href",""));
 
-                var html = doc2.DocumentNode;
+                var html = productDoc.DocumentNode;
          
                 var product = new Product();
                 product.Name = html.SelectSingleNode("//h1[@class='product_title entry-title']").InnerText;
@@ -46,8 +46,8 @@ public class MotoYadakController : Controller
                 product.Count = 10;
                 product.IsAvailable = true;
                 product.CreateDate = DateTime.Now;
-                var check = RalroVan.Common.Utils.ToEnglishNumber(html.SelectSingleNode("//p[@class='price']").FirstChild.FirstChild.FirstChild.InnerText.Replace("&nbsp;تومان","").Replace(",",""));
-                if(check != "در انبار موجود نمی‌باشد" && long.TryParse(check, out var price))
+                var priceText = RalroVan.Common.Utils.ToEnglishNumber(html.SelectSingleNode("//p[@class='price']").FirstChild.FirstChild.FirstChild.InnerText.Replace("&nbsp;تومان","").Replace(",",""));
+                if(priceText != "در انبار موجود نمی‌باشد" && long.TryParse(priceText, out var price))
                 {
                     
                 var badge = html.SelectSingleNode("//div[@class='th-status-badge__text']");
@@ -61,7 +61,7 @@ public class MotoYadakController : Controller
                 product.ProductCategoryId = 1;
                 product.ProductCarCategoryId = 10;
                 _context.Products.Add(product);
-                await _context.SaveChangesAsync(CancellationToken.None);
+                await _context.SaveChangesAsync();
                 System.Console.WriteLine("save product with id ... "+ product.Id);
                 
                 if(images != null){
@@ -83,7 +83,7 @@ public class MotoYadakController : Controller
                 }
                 
 
-                await _context.SaveChangesAsync(CancellationToken.None);
+                await _context.SaveChangesAsync();
                 System.Console.WriteLine("product save success....................");
                        }
                 }
@@ -95,11 +95,11 @@ public class MotoYadakController : Controller
 
     [HttpGet("rm-pr")]
     [Authorize(Roles = "admin")]
-    public IActionResult rmProduct()
+    public IActionResult RemoveProducts()
     {
         
-        var od = _context.Products.ToList();
-        _context.Products.RemoveRange(od);
+        var products = _context.Products.ToList();
+        _context.Products.RemoveRange(products);
         _context.SaveChanges();
         return Ok("fasdf");
     }

@@ -9,18 +9,18 @@ namespace Galrerix.WebSite.Controllers.WebScrap;
 
 public class OilBestController : Controller
 {
-    private readonly RalroVan.Common.Services.SaveFile.ISaveFileService _save;
+    private readonly RalroVan.Common.Services.SaveFile.ISaveFileService _saveFile;
     private readonly IDataBaseContext _context;
 
-    public OilBestController(RalroVan.Common.Services.SaveFile.ISaveFileService save, IDataBaseContext context)
+    public OilBestController(RalroVan.Common.Services.SaveFile.ISaveFileService saveFile, IDataBaseContext context)
     {
-        _save = save;
+        _saveFile = saveFile;
         _context = context;
     }
 
     [HttpGet("rm-o")]
     [Authorize(Roles = "admin")]
-    public IActionResult remove()
+    public IActionResult RemoveCarBrands()
     {
         _context.CarBrands.RemoveRange(_context.CarBrands.ToList());
         _context.SaveChanges();
@@ -42,14 +42,14 @@ public class OilBestController : Controller
             System.Console.WriteLine("get category");
             System.Console.WriteLine(link);
             var img = element.ChildNodes[3].ChildNodes[1].FirstChild;
-            CarBrand model = new CarBrand
+            CarBrand brand = new CarBrand
             {
                 Title = element.ChildNodes[1].InnerText,
-                Image = _save.DownloadFileFromUrl(RalroVan.Common.WebSites.OilBest + "/"+img.GetAttributeValue("src",""), img.GetAttributeValue("alt","")+".jpg","oil"),            
+                Image = _saveFile.DownloadFileFromUrl(RalroVan.Common.WebSites.OilBest + "/"+img.GetAttributeValue("src",""), img.GetAttributeValue("alt","")+".jpg","oil"),            
                 
             };
-            _context.CarBrands.Add(model);
-            await _context.SaveChangesAsync(CancellationToken.None);
+            _context.CarBrands.Add(brand);
+            await _context.SaveChangesAsync();
         }
         System.Console.WriteLine("done ...");
         return Ok();
@@ -65,23 +65,23 @@ public class OilBestController : Controller
         foreach(var element in nodes){
         System.Console.WriteLine("get car...");
         var link = element.ChildNodes[0].GetAttributeValue("href","");
-        HtmlWeb web2 = new HtmlWeb();
-        var htmlDoc2 = await web2.LoadFromWebAsync(link);
+        HtmlWeb carWeb = new HtmlWeb();
+        var carDoc = await carWeb.LoadFromWebAsync(link);
         var carDetail = new CarDetail();
-        var image = htmlDoc2.DocumentNode.SelectSingleNode("//img[@class='attachment-zanbil_detail_thumb size-zanbil_detail_thumb wp-post-image']");
+        var image = carDoc.DocumentNode.SelectSingleNode("//img[@class='attachment-zanbil_detail_thumb size-zanbil_detail_thumb wp-post-image']");
 
-            carDetail.Name = htmlDoc2.DocumentNode.SelectSingleNode("//h1[@class='entry-title clearfix']").InnerText;
-            var desns = htmlDoc2.DocumentNode.SelectNodes("//div[@class='wpb_wrapper']")[7].ChildNodes;
-            if(desns.Count > 2){
-                foreach (var item in desns)
+            carDetail.Name = carDoc.DocumentNode.SelectSingleNode("//h1[@class='entry-title clearfix']").InnerText;
+            var descriptionNodes = carDoc.DocumentNode.SelectNodes("//div[@class='wpb_wrapper']")[7].ChildNodes;
+            if(descriptionNodes.Count > 2){
+                foreach (var item in descriptionNodes)
                 {
                     carDetail.Description += item.InnerHtml;
                 }
         
             carDetail.CarBrandId = 28;
-            carDetail.Image = _save.DownloadFileFromUrl(RalroVan.Common.WebSites.OilBest + "/"+image.GetAttributeValue("src",""), DateTime.Now.Ticks+".jpg","oil-car");
+            carDetail.Image = _saveFile.DownloadFileFromUrl(RalroVan.Common.WebSites.OilBest + "/"+image.GetAttributeValue("src",""), DateTime.Now.Ticks+".jpg","oil-car");
             _context.CarDetails.Add(carDetail);
-            await _context.SaveChangesAsync(CancellationToken.None);
+            await _context.SaveChangesAsync();
             }
         }
         System.Console.WriteLine("done ..");
@@ -98,7 +98,7 @@ public class OilBestController : Controller
         {
             item.LimitOrder = 10;
             _context.Products.Update(item);
-        await _context.SaveChangesAsync(CancellationToken.None);
+        await _context.SaveChangesAsync();
         count++;
         System.Console.WriteLine($"update product {count}");
 
@@ -115,7 +115,7 @@ public class OilBestController : Controller
     {
         var news = _context.Newses.ToList();
         _context.Newses.RemoveRange(news);
-        await _context.SaveChangesAsync(CancellationToken.None);
+        await _context.SaveChangesAsync();
         return Ok("done...");
     }
     

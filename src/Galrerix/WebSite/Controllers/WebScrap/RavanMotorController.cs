@@ -34,37 +34,35 @@ public class RavanMotorController : Controller
             var url = element.ChildNodes[3].GetAttributeValue("href", "");
 
             System.Console.WriteLine("get product start \n" + url);
-            var web2 = new HtmlWeb();
-            var doc2 = await web2.LoadFromWebAsync(url);
+            var productWeb = new HtmlWeb();
+            var productDoc = await productWeb.LoadFromWebAsync(url);
 
-            var html = doc2.DocumentNode;
+            var html = productDoc.DocumentNode;
 
             var product = new Product();
             product.Name = html.SelectSingleNode("//h1[@class='font-weight-bold mb-0']").InnerText;
-            var description = html.SelectSingleNode("//div[@class='product-description-text']").InnerText.Replace("مشاهده مشخصات","");
-
-            product.Description =description;
+            product.Description = html.SelectSingleNode("//div[@class='product-description-text']").InnerText.Replace("مشاهده مشخصات","");
             product.ShortDescription = html.SelectSingleNode("//div[@id='tab-description']")?.InnerText ?? "";
             product.Count = 10;
             product.IsAvailable = true;
             product.CreateDate = DateTime.Now;
             product.SellerAgentId = 10;
-            var check = html.SelectSingleNode("//div[@class='product-price font-size-7 text-nowrap']");
-            if (check == null)
+            var priceNode = html.SelectSingleNode("//div[@class='product-price font-size-7 text-nowrap']");
+            if (priceNode == null)
             {
                 product.Price = 0;
             }
             else
             {
 
-                product.Price = long.Parse($"{
-                RalroVan.Common.Utils.ToEnglishNumber(check.ChildNodes[1].InnerText.Replace("تومان","").Replace("٬",""))}");
+                product.Price = long.Parse(
+                RalroVan.Common.Utils.ToEnglishNumber(priceNode.ChildNodes[1].InnerText.Replace("تومان","").Replace("٬","")));
             }
 
             product.ProductCategoryId = 10;
             product.ProductCarCategoryId = 10;
             _context.Products.Add(product);
-            await _context.SaveChangesAsync(CancellationToken.None);
+            await _context.SaveChangesAsync();
 
             // get images
 
@@ -97,7 +95,7 @@ public class RavanMotorController : Controller
 
             }
 
-            await _context.SaveChangesAsync(CancellationToken.None);
+            await _context.SaveChangesAsync();
             System.Console.WriteLine("done save product ...");
 
         }

@@ -19,22 +19,22 @@ public class DonyaNewsController : Controller
     }
 
     [HttpGet("/ns")]
-    public async Task<IActionResult> GetLasNews()
+    public async Task<IActionResult> GetLastNews()
 
     {
         var web = new HtmlWeb();
-        var sd = await web.LoadFromWebAsync(WebSites.DonyayeKhodro + "/");
-        var lastnews = sd.DocumentNode.SelectNodes("//section[@id='box3']//li[1]")!.First().ChildNodes[1].FirstChild
+        var html = await web.LoadFromWebAsync(WebSites.DonyayeKhodro + "/");
+        var lastnews = html.DocumentNode.SelectNodes("//section[@id='box3']//li[1]")!.First().ChildNodes[1].FirstChild
             .GetAttributeValue("href", "");
 
-        var web2 = new HtmlWeb();
-        var sd2 = await web2.LoadFromWebAsync(WebSites.DonyayeKhodro + lastnews);
+        var newsWeb = new HtmlWeb();
+        var newsHtml = await newsWeb.LoadFromWebAsync(WebSites.DonyayeKhodro + lastnews);
 
         var url = lastnews.Split("/");
 
         if (!_context.Newses.Any(c => c.Href == url.Last()))
         {
-            var imgHref = sd2.DocumentNode.SelectSingleNode("//figure[@class='item-img']").ChildNodes[1]
+            var imgHref = newsHtml.DocumentNode.SelectSingleNode("//figure[@class='item-img']").ChildNodes[1]
                 .GetAttributeValue(
                     "src", "");
 
@@ -44,7 +44,7 @@ public class DonyaNewsController : Controller
             {
                 Href = url.Last(),
                 Name = url.Last().Replace("-", " "),
-                Body = sd2.DocumentNode.SelectSingleNode("//div[@class='item-body']").InnerHtml,
+                Body = newsHtml.DocumentNode.SelectSingleNode("//div[@class='item-body']").InnerHtml,
                 FeatureImage = _saveFile.DownloadFileFromUrl(imgHref, newName, "News")
             };
             _context.Newses.Add(news);
