@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using Galrerix.WebSite.Models;
+using RalroVan.Persistence.Context;
 
 namespace RalroVan.WebSite.Controllers
 {
@@ -32,9 +33,8 @@ namespace RalroVan.WebSite.Controllers
 
 
         [HttpGet("/set-admin")]
-        public async Task<IActionResult> Privacy([FromServices] IConfiguration configuration)
+        public async Task<IActionResult> SetAdmin([FromServices] IConfiguration configuration)
         {
-            string roleId = "0a0b379d-0e7a-442e-a90a-ba103f85958855";
             string userId = "c8a7e064-1c93-478d-9450-bd1858c2e40c";
             var passwordHasher = new PasswordHasher<UserApp>();
             var user = new UserApp()
@@ -50,12 +50,12 @@ namespace RalroVan.WebSite.Controllers
                 SecurityStamp = String.Empty
             };
 
-            var crat = await  _userManager.CreateAsync(user);
-            Console.WriteLine(crat);
-            if (!crat.Succeeded)
-                return BadRequest(crat.ToString());
-            var roul = await _userManager.AddToRoleAsync(user, "admin");
-            Console.WriteLine(roul);
+            var createResult = await  _userManager.CreateAsync(user);
+            Console.WriteLine(createResult);
+            if (!createResult.Succeeded)
+                return BadRequest(createResult.ToString());
+            var roleResult = await _userManager.AddToRoleAsync(user, "admin");
+            Console.WriteLine(roleResult);
             return Content("ook");
         }
 
@@ -109,9 +109,9 @@ namespace RalroVan.WebSite.Controllers
 
         [HttpGet("/add-role")]
         [Authorize(Roles = "admin")]
-        public async Task<IActionResult> Test([FromServices] UserManager<UserApp> _manager)
+        public async Task<IActionResult> AddRole([FromServices] UserManager<UserApp> _manager)
         {
-            var user = await _manager.FindByIdAsync("0a0b379d-0e7a-442e-a90a-ba103f8595885");
+            var user = await _manager.FindByIdAsync(DataBaseContext.SiteUserId);
             var result = await _manager.AddToRoleAsync(user, "Seller");
             return Ok(result);
         }
@@ -124,7 +124,7 @@ namespace RalroVan.WebSite.Controllers
 
         [HttpGet("/rm-ads-divar")]
         [Authorize(Roles = "admin")]
-        public IActionResult Prices([FromServices] IDataBaseContext _context, [FromServices] ISaveFileService _saveFile)
+        public IActionResult RemoveDivarAds([FromServices] IDataBaseContext _context, [FromServices] ISaveFileService _saveFile)
         {
             var imagesWithDivarAd = _context.AdImages.Include(c => c.Ad).Where(c => c.Ad.AdType == AdType.Divar)
                 .ToList();
